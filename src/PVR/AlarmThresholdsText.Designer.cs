@@ -48,7 +48,7 @@ namespace Tormera.Devices.DataCollection.ADR.PVR {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Bridge Formula     ( lbs):.
+        ///   Looks up a localized string similar to Bridge Formula     ( lbs): {0}.
         /// </summary>
         internal static string BridgeFormulaAttribute {
             get {
@@ -66,7 +66,7 @@ namespace Tormera.Devices.DataCollection.ADR.PVR {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Maximum Axle Weight ( lbs): .
+        ///   Looks up a localized string similar to Maximum Axle Weight ( lbs): {0}.
         /// </summary>
         internal static string MaxAxleWeightAttribute {
             get {
@@ -75,7 +75,7 @@ namespace Tormera.Devices.DataCollection.ADR.PVR {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Maximum Gross Weight ( kips):.
+        ///   Looks up a localized string similar to Maximum Gross Weight ( kips): {0}.
         /// </summary>
         internal static string MaxGrossWeightAttribute {
             get {
@@ -84,7 +84,7 @@ namespace Tormera.Devices.DataCollection.ADR.PVR {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Maximum Group Weight   ( kips):.
+        ///   Looks up a localized string similar to Maximum Group Weight   ( kips): {0}.
         /// </summary>
         internal static string MaxGroupWeightAttribute {
             get {
@@ -93,7 +93,7 @@ namespace Tormera.Devices.DataCollection.ADR.PVR {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Maximum Speed           ( mph):.
+        ///   Looks up a localized string similar to Maximum Speed           ( mph): {0}.
         /// </summary>
         internal static string MaxSpeedAttribute {
             get {
@@ -102,7 +102,7 @@ namespace Tormera.Devices.DataCollection.ADR.PVR {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Maximum Wheel Weight    ( lbs):.
+        ///   Looks up a localized string similar to Maximum Wheel Weight    ( lbs): {0}.
         /// </summary>
         internal static string MaxWheelWeightAttribute {
             get {
@@ -111,7 +111,7 @@ namespace Tormera.Devices.DataCollection.ADR.PVR {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Minimum Speed           ( mph):.
+        ///   Looks up a localized string similar to Minimum Speed           ( mph): {0}.
         /// </summary>
         internal static string MinSpeedAttribute {
             get {
@@ -120,7 +120,7 @@ namespace Tormera.Devices.DataCollection.ADR.PVR {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Maximum Acceleration    ( mph/sec):.
+        ///   Looks up a localized string similar to Maximum Acceleration    ( mph/sec): {0}.
         /// </summary>
         internal static string OverAcceleratedAttribute {
             get {
@@ -129,7 +129,7 @@ namespace Tormera.Devices.DataCollection.ADR.PVR {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Maximum deceleration    ( mph/sec):.
+        ///   Looks up a localized string similar to Maximum deceleration    ( mph/sec): {0}.
         /// </summary>
         internal static string OverDeceleratedAttribute {
             get {

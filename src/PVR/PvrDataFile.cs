@@ -5,7 +5,7 @@ using System.Reflection;
 using log4net;
 using Tormera.Common;
 using Tormera.Core;
-using Tormera.Core.Converters;
+using Tormera.Common.Converters;
 using Tormera.Data.Binary;
 using Tormera.Devices.DataCollection.ADR.Properties;
 
