@@ -76,10 +76,10 @@ namespace Tormera.Devices.DataCollection.ADR.CommonHeader
         /// <returns>True on success, false otherwise</returns>
         public bool Write(Stream oStream)
         {
-            // Writes ID, type and blocks but not the flag field that Read consumes, so the output
-            // is not in the layout Read expects.
+            // Same order as Read: ID, type, flag field, then the blocks.
             oStream.WriteByte(_sensorID);
             oStream.WriteByte((byte)_sensorType);
+            _infoFlags.Write(oStream);
 
             for(int i = _infoBlocks.GetLowerBound(0); i <= _infoBlocks.GetUpperBound(0); ++i)
             {

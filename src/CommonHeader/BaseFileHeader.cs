@@ -137,10 +137,9 @@ namespace Tormera.Devices.DataCollection.ADR.CommonHeader {
 
 				//breakuptakingintoaccount".".
 				int dotpos=value.IndexOf(".",0,StringComparison.Ordinal);
-				// Parsed as decimal, while the getter prints hex, so "2.10" sets minor to 10 and
-				// is shown back as "2.0A".
-				_majorRev=int.Parse(value.Substring(0,dotpos),CultureInfo.CurrentUICulture);
-				_minorRev=int.Parse(value.Substring(dotpos+1),CultureInfo.CurrentUICulture);
+				// Parsed as hex, as the getter prints it, so "2.10" is shown back as "2.10".
+				_majorRev=int.Parse(value.Substring(0,dotpos),NumberStyles.HexNumber,CultureInfo.CurrentUICulture);
+				_minorRev=int.Parse(value.Substring(dotpos+1),NumberStyles.HexNumber,CultureInfo.CurrentUICulture);
 			}
 		}
 
@@ -250,7 +249,8 @@ namespace Tormera.Devices.DataCollection.ADR.CommonHeader {
 		/// <returns></returns>
 		public AdrLengthBlock AddOptionalDataBlock(OptionalBaseFileData index) {
 			AdrLengthBlock block;
-			// Types that have no dedicated case get a plain length block; an existing block at the
+			// Each type gets the block class its typed getter casts to; an index with no block
+			// class (SensorToArrayMapping) gets a plain length block. An existing block at the
 			// index is replaced.
 			switch (index) {
 				case OptionalBaseFileData.SensorIDInfo:
@@ -267,6 +267,33 @@ namespace Tormera.Devices.DataCollection.ADR.CommonHeader {
 					break;
 				case OptionalBaseFileData.LocationInfo:
 					block=new GPSBlock();
+					break;
+				case OptionalBaseFileData.AdditionalFileInfo:
+					block=new AdrFileInfoBlock();
+					break;
+				case OptionalBaseFileData.RecorderEquipment:
+					block=new ADREquipmentInfoBlock();
+					break;
+				case OptionalBaseFileData.EnhancedArrayInfo:
+					block=new AdrEnhancedArrayBlock();
+					break;
+				case OptionalBaseFileData.EnhancedSensorInfo:
+					block=new ADREnhancedSensorBlock();
+					break;
+				case OptionalBaseFileData.AdditionalSettings:
+					block=new AdrEnhancedSettingsBlock();
+					break;
+				case OptionalBaseFileData.FileAllocation:
+					block=new ADRFileAllocationBlock();
+					break;
+				case OptionalBaseFileData.LastReboot:
+					block=new ADRLastRebootBlock();
+					break;
+				case OptionalBaseFileData.HardwareMonitoring:
+					block=new ADRHardwareMonitorBlock();
+					break;
+				case OptionalBaseFileData.ViolationLimits:
+					block=new ADRViolationBlock();
 					break;
 				default: // anything else - put a default pkrlengthblock in there
 					block=new AdrLengthBlock();
@@ -423,22 +450,22 @@ namespace Tormera.Devices.DataCollection.ADR.CommonHeader {
 		public override string ToString() {
 			StringWriter stringout=new StringWriter(CultureInfo.CurrentUICulture);
 			stringout.WriteLine(BaseFileHeaderText.BasicFileHeader);
-			stringout.WriteLine(BaseFileHeaderText.VersionNumber,CurrentVersion);
-			stringout.WriteLine(BaseFileHeaderText.StartAt,Started,Started.ToString(Tormera.Common.Properties.Settings.Default.DateFormat));
-			stringout.WriteLine(BaseFileHeaderText.EndAt,Finished,Finished.ToString(Tormera.Common.Properties.Settings.Default.DateFormat));
-			stringout.WriteLine(BaseFileHeaderText.SerialNumber,ESN);
-			stringout.WriteLine(BaseFileHeaderText.FirmwareVersion,FirmwareVersion);
-			stringout.WriteLine(BaseFileHeaderText.CommsID,CommID);
-			stringout.WriteLine(BaseFileHeaderText.SiteID,SiteID);
-			stringout.WriteLine(BaseFileHeaderText.StationNumber,StationID);
-			stringout.WriteLine(BaseFileHeaderText.Arrays,NumberOfArrays);
+			stringout.WriteLine("{0} {1}",BaseFileHeaderText.VersionNumber,CurrentVersion);
+			stringout.WriteLine("{0} {1}",BaseFileHeaderText.StartAt,Started.ToString(Tormera.Common.Properties.Settings.Default.DateFormat));
+			stringout.WriteLine("{0} {1}",BaseFileHeaderText.EndAt,Finished.ToString(Tormera.Common.Properties.Settings.Default.DateFormat));
+			stringout.WriteLine("{0}: {1}",BaseFileHeaderText.SerialNumber,ESN);
+			stringout.WriteLine("{0}: {1}",BaseFileHeaderText.FirmwareVersion,FirmwareVersion);
+			stringout.WriteLine("{0}: {1}",BaseFileHeaderText.CommsID,CommID);
+			stringout.WriteLine("{0}: {1}",BaseFileHeaderText.SiteID,SiteID);
+			stringout.WriteLine("{0}: {1}",BaseFileHeaderText.StationNumber,StationID);
+			stringout.WriteLine("{0}: {1}",BaseFileHeaderText.Arrays,NumberOfArrays);
 
 			// The loop includes UpperBound. Flags above 14 have no named block type and are
 			// labelled as unknown.
 			for (int i=0;i<=_infoFlags.UpperBound;i++) {
 				if (_infoFlags[i]) {
 					if (i > 14) {
-						stringout.WriteLine(BaseFileHeaderText.UnknownBlockID,i);
+						stringout.WriteLine("{0} {1}",BaseFileHeaderText.UnknownBlockID,i);
 					}
 					stringout.Write(_infoBlocks[i]);
 				}

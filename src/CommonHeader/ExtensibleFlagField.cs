@@ -178,10 +178,12 @@ namespace Tormera.Devices.DataCollection.ADR.CommonHeader {
 
 			for (int i=_bRawFlags.GetLowerBound(0);i<=maxbyte;i++) {
 				if (i<maxbyte) {
-					// Every byte except the last gets the continuation bit; the last keeps
-					// whatever bit 7 it already has.
+					// Every byte except the last gets the continuation bit; the last has it
+					// cleared.
 					_bRawFlags[i]=(byte) (_bRawFlags[i]|0x80);
-				} 
+				} else {
+					_bRawFlags[i]=(byte) (_bRawFlags[i]&0x7f);
+				}
 				oStream.WriteByte(_bRawFlags[i]);
 			}
 			return (true);
