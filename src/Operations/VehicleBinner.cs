@@ -61,7 +61,7 @@ namespace Tormera.Devices.DataCollection.ADR.Operations
                     output.Data.Add(currentInterval);
                     if (IntervalComplete != null) IntervalComplete(currentInterval);
                 },
-                f => f, //return output (which is also the context variable)
+                f => { if (ProcessCompleted != null) ProcessCompleted(); return f; }, //return output (which is also the context variable)
                 (c, vehicle) => { // onVehicle
                     currentInterval.Values[sourceData.GetDetailsForFlow(vehicle.FlowNumber).ArrayNumber]++;
                     // Writes the mapped channel onto the source vehicle itself, before the heading
