@@ -451,8 +451,8 @@ namespace Tormera.Devices.DataCollection.ADR.CommonHeader {
 			StringWriter stringout=new StringWriter(CultureInfo.CurrentUICulture);
 			stringout.WriteLine(BaseFileHeaderText.BasicFileHeader);
 			stringout.WriteLine("{0} {1}",BaseFileHeaderText.VersionNumber,CurrentVersion);
-			stringout.WriteLine("{0} {1}",BaseFileHeaderText.StartAt,Started.ToString(Tormera.Common.Properties.Settings.Default.DateFormat));
-			stringout.WriteLine("{0} {1}",BaseFileHeaderText.EndAt,Finished.ToString(Tormera.Common.Properties.Settings.Default.DateFormat));
+			stringout.WriteLine("{0} {2} {1:HH:mm:ss}",BaseFileHeaderText.StartAt,Started,Started.ToString(Tormera.Common.Properties.Settings.Default.DateFormat));
+			stringout.WriteLine("{0} {2} {1:HH:mm:ss}",BaseFileHeaderText.EndAt,Finished,Finished.ToString(Tormera.Common.Properties.Settings.Default.DateFormat));
 			stringout.WriteLine("{0}: {1}",BaseFileHeaderText.SerialNumber,ESN);
 			stringout.WriteLine("{0}: {1}",BaseFileHeaderText.FirmwareVersion,FirmwareVersion);
 			stringout.WriteLine("{0}: {1}",BaseFileHeaderText.CommsID,CommID);
