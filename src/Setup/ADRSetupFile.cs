@@ -248,6 +248,9 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
 				case SetupFileBaseIdentifier.Sensor:
 					newObject = new SensorBlock();
 					break;
+				case SetupFileBaseIdentifier.TriggerOperations:
+					newObject = new TriggerSettings();
+					break;
 				case SetupFileBaseIdentifier.Classification:
 					newObject = new ClassTreeSettings();
 					break;

@@ -54,6 +54,7 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
             {
                 if (value != null)
                 {
+                    CreateIfNotPresent(HeadingDetail.HeadingType);
                     (this[HeadingDetail.HeadingType] as SetupObjectEnumeratedValue<BinnedStudyHeadingType>).Value = value.Value;
                 }
                 else

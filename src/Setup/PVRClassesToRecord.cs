@@ -178,6 +178,11 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
             return true;
         }
 
+        /// <summary>
+        /// Reads the 4 bytes of flags from the stream, as the data overload reads them.
+        /// </summary>
+        public long Read(Stream input, long maximumLength) => SetupBlockFraming.ReadFromStream(this, input, DataLength);
+
         public System.Collections.Generic.IEnumerable<byte> Read(System.Collections.Generic.IEnumerable<byte> inputData, int maximumLength)
         {
             var byteCount = _record.Length / 8;
