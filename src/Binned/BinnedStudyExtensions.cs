@@ -57,16 +57,17 @@ namespace Tormera.Devices.DataCollection.ADR.Binned
 
             // Assumes three headings exist, as the constructor ensures. Heading 0 is always
             // printed, even when its type is None.
-            retval.AppendFormat(Resources.FirstHeading, study.Headings[0].Limits.Length, study.Headings[0].Type);
+            // Each heading prints as its limit count and type: "First Heading: 15 Class; Subsequent-1 Heading: 4 Channel".
+            retval.AppendFormat("{0}: {1}", Resources.FirstHeading, study.Headings[0]);
 
             if (study.Headings[1].Type != BinnedStudyHeadingType.None)
             {
-                retval.AppendFormat(Resources.SubsequentHeading, study.Headings[1].Limits.Length, study.Headings[1].Type);
+                retval.AppendFormat("; " + Resources.SubsequentHeading + ": {1}", 1, study.Headings[1]);
             }
 
             if (study.Headings[2].Type != BinnedStudyHeadingType.None)
             {
-                retval.AppendFormat(Resources.SubsequentHeading, study.Headings[2].Limits.Length, study.Headings[2].Type);
+                retval.AppendFormat("; " + Resources.SubsequentHeading + ": {1}", 2, study.Headings[2]);
             }
 
             return retval.ToString();

@@ -18,6 +18,6 @@ namespace Tormera.Devices.DataCollection.ADR.Binned
     Gross = 64,
     Single = 128,
     Tandem = 256,
-    Triple = 256
+    Triple = 512
   }
 }

@@ -1,4 +1,7 @@
 using System.Globalization;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 
 namespace Tormera.Common
 {
@@ -13,6 +16,17 @@ namespace Tormera.Common
         public static string FormatWith(this string format, params object[] args)
         {
             return string.Format(CultureInfo.CurrentCulture, format, args);
+        }
+
+        /// <summary>
+        /// Gets the MD5 hash of the string's UTF-8 bytes as 32 upper-case hex digits, so equal strings give equal keys.
+        /// </summary>
+        public static string GetHashEncodedAsHex(this string text)
+        {
+            using (var md5 = MD5.Create())
+            {
+                return string.Concat(md5.ComputeHash(Encoding.UTF8.GetBytes(text)).Select(b => b.ToString("X2", CultureInfo.InvariantCulture)));
+            }
         }
     }
 }
