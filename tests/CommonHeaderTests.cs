@@ -33,7 +33,7 @@ namespace Tormera.Devices.DataCollection.ADR.Tests
             // One GPS entry: southern hemisphere and type flags, type, 51deg 30.5', 1deg 12.3456'.
             rest.AddRange(Block(1, 0x11, 0, 51, 0x68, 0xA7, 0x04, 0x00, 1, 0x40, 0xE2, 0x01, 0x00));
             rest.AddRange(Block(0x13));
-            // One array: number 1, Pair, sensor-ID and axle-count sections in a 9-byte info block.
+            // One array: number 1, Pair, sensor-ID and axle-count sections in a 7-byte info block.
             rest.AddRange(Block(new byte[] { 1, 1, (byte)ADRSensorArrayType.Pair, 0x11 }
                 .Concat(Block(2, 0x01, 0x1A, 250, 0, 30, 0)).ToArray()));
             ms.Write(rest.ToArray(), 0, rest.Count);
@@ -87,7 +87,7 @@ namespace Tormera.Devices.DataCollection.ADR.Tests
                 "Version number of file header = 2", "Start at 2020-01-02 03:04:05", "End at 2020-01-03 03:04:05",
                 "Serial number: 0011223344556677", "Firmware version: 2.10", "CommsID: 4660", "SiteID: 7",
                 "StationID: 42", "Number of arrays: 2", "Records: 1", "South", "Type: BIN Header Levels: 3",
-                "ArrNum: 1 ArrType: 5 AIMask: 11 LenAIM: 9 SenID( 2,01,1A ) ", "TIMEOUT: 30" })
+                "ArrNum: 1 ArrType: 5 AIMask: 11 LenAIM: 7 SenID( 2,01,1A ) ", "TIMEOUT: 30" })
             {
                 Assert.Contains(expected, report);
             }
