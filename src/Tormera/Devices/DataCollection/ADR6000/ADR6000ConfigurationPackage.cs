@@ -683,13 +683,13 @@ namespace Tormera.Devices.DataCollection.ADR6000
 				if (childElement != null)
 					switch (childElement.Name)
 					{
-					case "CreatedByPerson": CreatedByPerson = childElement.InnerXml;
+					case "CreatedByPerson": CreatedByPerson = childElement.InnerText;
 						break;
-					case "CreatedBySoftware": CreatedBySoftware = childElement.InnerXml;
+					case "CreatedBySoftware": CreatedBySoftware = childElement.InnerText;
 						break;
-					case "Description": Description = childElement.InnerXml;
+					case "Description": Description = childElement.InnerText;
 						break;
-					case "Filename": Filename= childElement.InnerXml;
+					case "Filename": Filename= childElement.InnerText;
 						break;
 					case "ADRSetupFile":
 						// An existing setup is updated in place; a new one is created only when
