@@ -23,14 +23,19 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
         private static readonly SetupObjectValueReaderWriter<T, bool, SetupObjectBooleanValue> Booleans = new SetupObjectValueReaderWriter<T, bool, SetupObjectBooleanValue>();
         private static readonly SetupObjectValueReaderWriter<T, DateTime, SetupObjectDateTimeValue> Dates = new SetupObjectValueReaderWriter<T, DateTime, SetupObjectDateTimeValue>();
 
-        private readonly SortedDictionary<int, IAdrObjectBlock> _blocks = new SortedDictionary<int, IAdrObjectBlock>();
+        private readonly SetupBlockStore<IAdrObjectBlock> _blocks;
+
+        public SetupObjectCollection()
+        {
+            _blocks = new SetupBlockStore<IAdrObjectBlock>((key, e) => OnChanged(e.PrependName(Enum.GetName(typeof(T), key))));
+        }
 
         /// <summary>
         /// Gets the block kept under <paramref name="id"/>, or <c>null</c> when it is absent; setting <c>null</c> removes it.
         /// </summary>
         public IAdrObjectBlock this[T id]
         {
-            get => _blocks.TryGetValue(Convert.ToInt32(id), out var block) ? block : null;
+            get => _blocks.Find(Convert.ToInt32(id));
             set
             {
                 var previous = this[id];
@@ -38,10 +43,10 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
                 {
                     return;
                 }
-                Detach(Convert.ToInt32(id));
+                _blocks.Detach(Convert.ToInt32(id));
                 if (value != null)
                 {
-                    Store(Convert.ToInt32(id), value);
+                    _blocks.Store(Convert.ToInt32(id), value);
                 }
                 RaiseChanged(previous, Enum.GetName(typeof(T), id));
             }
@@ -147,48 +152,6 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
 
         #endregion
 
-        #region Storage
-
-        private void Store(int key, IAdrObjectBlock block)
-        {
-            Detach(key);
-            _blocks[key] = block;
-            if (block is IRaisesChanged raisesChanged)
-            {
-                raisesChanged.Changed += ChildChanged;
-            }
-        }
-
-        private void Detach(int key)
-        {
-            if (_blocks.TryGetValue(key, out var block))
-            {
-                if (block is IRaisesChanged raisesChanged)
-                {
-                    raisesChanged.Changed -= ChildChanged;
-                }
-                _blocks.Remove(key);
-            }
-        }
-
-        private void Clear()
-        {
-            foreach (var key in _blocks.Keys.ToList())
-            {
-                Detach(key);
-            }
-        }
-
-        private void ChildChanged(object sender, SettingChangeEventArgs e)
-        {
-            foreach (var pair in _blocks.Where(pair => ReferenceEquals(pair.Value, sender)).ToList())
-            {
-                OnChanged(e.PrependName(Enum.GetName(typeof(T), pair.Key)));
-            }
-        }
-
-        #endregion
-
         #region IAdrObjectBlock Members
 
         public int DataLength => SetupBlockFraming.Bytes(this).Length;
@@ -210,7 +173,7 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
         public IEnumerable<byte> Read(IEnumerable<byte> inputData, int maximumLength)
         {
             var data = inputData.Take(maximumLength).ToArray();
-            Clear();
+            _blocks.DetachAll();
             foreach (var frame in SetupBlockFraming.ReadFrames(data))
             {
                 var setupId = new ADRSetupId();
@@ -229,7 +192,7 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
                     block = new SetupObjectNullValue();
                 }
                 block.Read(frame.Value, frame.Value.Count);
-                Store(setupId.Id, block);
+                _blocks.Store(setupId.Id, block);
             }
             return inputData.Skip(data.Length);
         }
@@ -240,14 +203,14 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
 
         public virtual object FromXmlElement(XmlElement element)
         {
-            Clear();
+            _blocks.DetachAll();
             foreach (var setting in element.ChildNodes.OfType<XmlElement>())
             {
                 var id = (T)Enum.Parse(typeof(T), setting.Name);
                 var value = setting.ChildNodes.OfType<XmlElement>().First();
                 var block = value.Name == nameof(SetupObjectNullValue) ? new SetupObjectNullValue() : GetSetupObject(id);
                 ((IXmlConvertible)block).FromXmlElement(value);
-                Store(Convert.ToInt32(id), block);
+                _blocks.Store(Convert.ToInt32(id), block);
             }
             return this;
         }

@@ -18,20 +18,22 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
     public class SetupObjectTable<T> : RaisesChangedBase, IAdrObjectBlock, IXmlConvertible, ICanValidate, IEnumerable<T>
         where T : class, IAdrObjectBlock, IXmlConvertible, new()
     {
-        private readonly SortedDictionary<int, T> _entries = new SortedDictionary<int, T>();
+        private readonly SetupBlockStore<T> _entries;
 
         protected SetupObjectTable()
         {
+            _entries = new SetupBlockStore<T>((index, e) => OnChanged(e.PrependName(EntryName(index))));
         }
 
         /// <summary>
         /// Builds a table holding <paramref name="entries"/> at indexes 1, 2 and so on.
         /// </summary>
         protected SetupObjectTable(T[] entries)
+            : this()
         {
             for (int i = 0; i < entries.Length; i++)
             {
-                Store(i + 1, entries[i]);
+                _entries.Store(i + 1, entries[i]);
             }
         }
 
@@ -45,7 +47,7 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
         /// <summary>
         /// Gets the entry at <paramref name="index"/>, or <c>null</c> when there is none.
         /// </summary>
-        public T this[int index] => _entries.TryGetValue(index, out var entry) ? entry : null;
+        public T this[int index] => _entries.Find(index);
 
         public bool ContainsKey(int index) => _entries.ContainsKey(index);
 
@@ -56,7 +58,7 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
         {
             if (!ContainsKey(index))
             {
-                Store(index, new T());
+                _entries.Store(index, new T());
                 OnChanged(new SettingChangeEventArgs(EntryName(index), null));
             }
         }
@@ -66,7 +68,7 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
             var entry = this[index];
             if (entry != null)
             {
-                Detach(index);
+                _entries.Detach(index);
                 OnChanged(new SettingChangeEventArgs(EntryName(index), entry));
             }
         }
@@ -76,48 +78,6 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 
         private string EntryName(int index) => TableEntryName + "[" + index.ToString(CultureInfo.InvariantCulture) + "]";
-
-        #region Storage
-
-        private void Store(int index, T entry)
-        {
-            Detach(index);
-            _entries[index] = entry;
-            if (entry is IRaisesChanged raisesChanged)
-            {
-                raisesChanged.Changed += EntryChanged;
-            }
-        }
-
-        private void Detach(int index)
-        {
-            if (_entries.TryGetValue(index, out var entry))
-            {
-                if (entry is IRaisesChanged raisesChanged)
-                {
-                    raisesChanged.Changed -= EntryChanged;
-                }
-                _entries.Remove(index);
-            }
-        }
-
-        private void Clear()
-        {
-            foreach (var index in _entries.Keys.ToList())
-            {
-                Detach(index);
-            }
-        }
-
-        private void EntryChanged(object sender, SettingChangeEventArgs e)
-        {
-            foreach (var pair in _entries.Where(pair => ReferenceEquals(pair.Value, sender)).ToList())
-            {
-                OnChanged(e.PrependName(EntryName(pair.Key)));
-            }
-        }
-
-        #endregion
 
         #region IAdrObjectBlock Members
 
@@ -138,12 +98,12 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
         public IEnumerable<byte> Read(IEnumerable<byte> inputData, int maximumLength)
         {
             var data = inputData.Take(maximumLength).ToArray();
-            Clear();
+            _entries.DetachAll();
             foreach (var frame in SetupBlockFraming.ReadFrames(data))
             {
                 var entry = new T();
                 entry.Read(frame.Value, frame.Value.Count);
-                Store(frame.Key, entry);
+                _entries.Store(frame.Key, entry);
             }
             return inputData.Skip(data.Length);
         }
@@ -154,12 +114,12 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
 
         public object FromXmlElement(XmlElement element)
         {
-            Clear();
+            _entries.DetachAll();
             foreach (var entryElement in element.ChildNodes.OfType<XmlElement>())
             {
                 var entry = new T();
                 entry.FromXmlElement(entryElement.ChildNodes.OfType<XmlElement>().First());
-                Store(int.Parse(entryElement.GetAttribute("Index"), CultureInfo.InvariantCulture), entry);
+                _entries.Store(int.Parse(entryElement.GetAttribute("Index"), CultureInfo.InvariantCulture), entry);
             }
             return this;
         }
