@@ -225,6 +225,22 @@ namespace Tormera.Devices.DataCollection.ADR.Tests
         }
 
         [Theory]
+        [InlineData("Internal", "8941,65534", 8941)]
+        [InlineData("MilesPerHour", "20,25", 8941)]
+        [InlineData("Meters", "5.2,6.5", 5200)]
+        [InlineData("Pounds", "1000", 454)]
+        public void HeadingLimitsAreReadFromXmlInTheirUnits(string units, string text, int first)
+        {
+            var document = new XmlDocument();
+            document.LoadXml("<HeadingLimits Units=\"" + units + "\">" + text + "</HeadingLimits>");
+
+            var limits = (HeadingLimits)new HeadingLimits().FromXmlElement(document.DocumentElement);
+
+            Assert.Equal(first, limits.Limits[0].Value);
+            Assert.Equal(text.Split(',').Length, limits.Limits.Length);
+        }
+
+        [Theory]
         [InlineData(BinnedStudyHeadingType.None, 0, 0)]
         [InlineData(BinnedStudyHeadingType.Channel, 4, 0)]
         [InlineData(BinnedStudyHeadingType.Class, 15, 0)]
