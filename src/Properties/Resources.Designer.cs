@@ -249,7 +249,7 @@ namespace Tormera.Devices.DataCollection.ADR.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Type [Entered At {0}]: {1}.
+        ///   Looks up a localized string similar to Entered At {0}, {1}.
         /// </summary>
         internal static string GPSEntryEnteredAtOnlyDTFieldFormat {
             get {
@@ -258,7 +258,7 @@ namespace Tormera.Devices.DataCollection.ADR.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Type [Entered At {0}, {1}]: {2}.
+        ///   Looks up a localized string similar to Type: {0}.
         /// </summary>
         internal static string GPSEntryEnteredAtOnlyTypeFieldFormat {
             get {
@@ -267,7 +267,7 @@ namespace Tormera.Devices.DataCollection.ADR.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Type [Entered At {0}]: {1}.
+        ///   Looks up a localized string similar to Type [Entered At {1}, {2}]: {0}.
         /// </summary>
         internal static string GPSEntryEnteredAtTypeAndDTFieldFormat {
             get {
@@ -276,7 +276,7 @@ namespace Tormera.Devices.DataCollection.ADR.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Fix Time: {0} at {1}.
+        ///   Looks up a localized string similar to Fix Time: {0:00}:{1:00}:{2:00}.{3:000}.
         /// </summary>
         internal static string GPSEntryFixTimeFieldFormat {
             get {
@@ -294,7 +294,7 @@ namespace Tormera.Devices.DataCollection.ADR.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Latitude: {0} {1}.
+        ///   Looks up a localized string similar to Latitude: {0} {1} {2}.
         /// </summary>
         internal static string GPSEntryLatitudeFieldFormat {
             get {
@@ -348,7 +348,7 @@ namespace Tormera.Devices.DataCollection.ADR.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Longitude: {0} {1}.
+        ///   Looks up a localized string similar to Longitude: {0} {1} {2}.
         /// </summary>
         internal static string GPSEntryLongitudeFieldFormat {
             get {
