@@ -14,5 +14,15 @@ namespace Tormera.Common
         {
             return string.Format(CultureInfo.CurrentCulture, format, args);
         }
+
+        /// <summary>
+        /// Right-aligns the number in a field of exactly <paramref name="width"/> characters: blanks
+        /// for null, and '*'s when the number does not fit.
+        /// </summary>
+        public static string AsSimpleFieldOfWidth(this int? value, int width)
+        {
+            string text = value?.ToString(CultureInfo.CurrentCulture) ?? string.Empty;
+            return text.Length > width ? new string('*', width) : text.PadLeft(width);
+        }
     }
 }

@@ -34,5 +34,24 @@ namespace Tormera.Common.Converters
 
 			return System.Convert.ChangeType(result, targetType, culture);
 		}
+
+		/// <summary>
+		/// Converts a raw value into the default unit as a right-aligned field of exactly <paramref name="width"/>
+		/// characters, with at most one decimal: a tenth that does not fit is rounded away, blanks stand for null.
+		/// </summary>
+		/// <param name="value">The raw value, or <c>null</c>.</param>
+		/// <param name="parameter">The unit <paramref name="value"/> is stored in.</param>
+		/// <param name="width">The width of the field.</param>
+		public string GetConvertedValueField(int? value, MeasurementConverterParameter parameter, int width)
+		{
+			if (value == null)
+				return new string(' ', width);
+
+			var converted = (decimal)Convert(value, typeof(decimal), parameter, CultureInfo.CurrentCulture);
+			string text = converted.ToString("0.#", CultureInfo.CurrentCulture);
+			return text.Length <= width
+				? text.PadLeft(width)
+				: ((int?)Math.Round(converted, MidpointRounding.AwayFromZero)).AsSimpleFieldOfWidth(width);
+		}
 	}
 }
