@@ -143,6 +143,7 @@ namespace Tormera.Devices.DataCollection.ADR.Tests
                 new TimeSpan(0, 12, 30, 15, 250), 10, 1.5m, 20, 2.5m));
             ((AdrFileInfoBlock)header.AddOptionalDataBlock(OptionalBaseFileData.AdditionalFileInfo)).FileType = DataFileType.PVR;
             header.AddOptionalDataBlock(OptionalBaseFileData.ViolationLimits).Data = new byte[] { 9 };
+            header.AddOptionalDataBlock(OptionalBaseFileData.EnhancedSensorInfo);
             var output = new MemoryStream();
             header.Write(output);
 
@@ -152,6 +153,7 @@ namespace Tormera.Devices.DataCollection.ADR.Tests
             Assert.Equal(new TimeSpan(0, 12, 30, 15, 250), back.LocationInfo.Entries.Single().ReadingTaken);
             Assert.Equal(DataFileType.PVR, back.FileInformation.FileType);
             Assert.Equal(new byte[] { 9 }, back.ViolationLimits.Data);
+            Assert.Empty(back.SensorInfo.Sensors);
             Assert.Contains("Fix Time: 12:30:15.250", back.ToString());
         }
 

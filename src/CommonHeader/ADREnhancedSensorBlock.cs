@@ -20,9 +20,8 @@ namespace Tormera.Devices.DataCollection.ADR.CommonHeader
             : base(iStream)
         {
             var memoryStream = new MemoryStream(Data);
-            // The count is cast to byte, so an empty payload's -1 becomes 255 entries and reading
-            // would run past the end of the data.
-            var numSensors = (byte) memoryStream.ReadByte();
+            // The first byte is the count; ReadByte gives -1 on an empty payload, read as no sensors.
+            var numSensors = System.Math.Max(0, memoryStream.ReadByte());
             _sensors = new ADREnhancedSensorEntry[numSensors];
 
             for (int i = 0; i < numSensors; ++i)
