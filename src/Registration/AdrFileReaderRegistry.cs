@@ -23,7 +23,6 @@ namespace Tormera.Devices.DataCollection.ADR.Registration
             // resolve a loader by name or get all of them.
             For<MultipleFileLoader>().Add<DataFileLoader>().Named("DataFileLoader");
             For<MultipleFileLoader>().Add<SupportedFileLoader>().Named("SupportedFileLoader");
-            For<MultipleFileLoader>().Add(new MultipleFileLoader()).Named("SupportedFileLoader");
             // BinnedFileTokenReplacer is the default whenever a TokenReplacer<AdrBinnedDataFile>
             // is requested.
             For<TokenReplacer<AdrBinnedDataFile>>().Use<BinnedFileTokenReplacer>();
