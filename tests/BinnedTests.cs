@@ -175,6 +175,16 @@ namespace Tormera.Devices.DataCollection.ADR.Tests
         }
 
         [Fact]
+        public void AStandardStudyTakesTheDefaultLimitsOfItsHeadings()
+        {
+            var study = CommonBinnedStudyHelper.GetStandardStudy(StandardBinnedStudy.ClassBySpeedByLane);
+
+            Assert.Equal("First Heading: 15 Class; Subsequent-1 Heading: 15 Speed; Subsequent-2 Heading: 4 Channel", study.MediumHeadingDetails());
+            Assert.Equal(900, study.ValuesThisStudy());
+            Assert.Equal(new[] { 0, 1, 2, 65534 }, study.Headings[2].Limits);
+        }
+
+        [Fact]
         public void TheLoaderLoadsABinnedFileAndRefusesAnotherFormat()
         {
             var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()));
