@@ -23,5 +23,16 @@ namespace Tormera.Core
             return assembly.GetCustomAttribute<AssemblyInformationalVersionAttribute>()?.InformationalVersion
                    ?? assembly.GetName().Version.ToString();
         }
+
+        /// <summary>
+        /// Gets the informational version as GitVersion writes it ("1.2.3-beta.4+Branch.main.Sha.…") without the
+        /// build metadata after '+', which leaves the semantic version alone.
+        /// </summary>
+        public static string GetInformationalVersionStringAssumingGitVersion(this Assembly assembly)
+        {
+            var version = assembly.GetInformationalVersionString();
+            var metadata = version.IndexOf('+');
+            return metadata < 0 ? version : version.Substring(0, metadata);
+        }
     }
 }
