@@ -14,7 +14,7 @@ namespace Antlr.StringTemplate
 	/// One template of a <see cref="StringTemplateGroup"/>, with its attribute values. Its body is text with
 	/// expressions between '$' signs:
 	/// <list type="bullet">
-	/// <item><c>$name$</c> an attribute; <c>$name.Property.Property$</c> public properties or fields read by reflection.</item>
+	/// <item><c>$name$</c> an attribute; <c>$name.Property.Property$</c> public properties read by reflection.</item>
 	/// <item><c>$list:{item | text}$</c> the text (from its first non-space) once per element (<c>it</c> when no name is given), with
 	/// <c>i</c> counting from 1 and <c>i0</c> from 0; a single value counts as a list of one, null as an empty one.</item>
 	/// <item><c>$expr; separator="text", format="xml-encode"$</c> options: the text put between list elements, and
@@ -160,11 +160,6 @@ namespace Antlr.StringTemplate
 				if (property != null)
 				{
 					return property.GetValue(value, null);
-				}
-				var field = type.GetField(name, BindingFlags.Public | BindingFlags.Instance);
-				if (field != null)
-				{
-					return field.GetValue(value);
 				}
 			}
 			catch (TargetInvocationException e)
