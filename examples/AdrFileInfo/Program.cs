@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Xml;
 using Tormera.Devices.DataCollection.ADR.Loaders;
-using Tormera.Devices.DataCollection.ADR.Setup;
+using Tormera.Devices.DataCollection;
 
 namespace AdrFileInfo
 {
