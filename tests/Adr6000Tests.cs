@@ -48,7 +48,7 @@ namespace Tormera.Devices.DataCollection.ADR.Tests
 			return setup;
 		}
 
-		private static ADR6000ConfigurationPackage MakePackage()
+		internal static ADR6000ConfigurationPackage MakePackage()
 		{
 			return new ADR6000ConfigurationPackage {
 				StudyConfiguration = MakeSetup(3),

@@ -27,7 +27,7 @@ namespace Tormera.Devices.DataCollection.ADR.Tests
         }
 
         // Two arrays of two flows; study 1 is 3 classes by 2 channels, study 2 is 2 speeds: 2 + 6 + 2 values an interval.
-        private static AdrBinnedDataFile MakeFile(DateTime started, params int[] intervalMinutes)
+        internal static AdrBinnedDataFile MakeFile(DateTime started, params int[] intervalMinutes)
         {
             var file = new AdrBinnedDataFile { Started = started, MainInterval = 15, NumberOfFlows = 4, NumberOfArrays = 2, ClassTreeName = "EUR6", SiteID = "17" };
             file.BasicArrayInfo = new ADRSensorArrayBlock { Entries = TwoPairs };
@@ -44,7 +44,7 @@ namespace Tormera.Devices.DataCollection.ADR.Tests
             return file;
         }
 
-        private static byte[] Bytes(AdrBinnedDataFile file)
+        internal static byte[] Bytes(AdrBinnedDataFile file)
         {
             var output = new MemoryStream();
             Assert.True(file.Write(output));

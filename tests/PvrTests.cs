@@ -34,7 +34,7 @@ namespace Tormera.Devices.DataCollection.ADR.Tests
         // 3 axles, 55 mph, class 9, 42.3 ft; then a one-byte status 0x0001, gross 80.5 kips, spacings 14.2 and
         // 4.3 ft, axle weights 10.2, 12.5 and 57.8 kips; then an automatic factor 3/2 and a
         // temperature factor 1/4.
-        private static readonly byte[] Truck = Record(0xA7, At(10, 15, 305), 1, new byte[] { 3 }, Word(55), new byte[] { 8 }, Word(423),
+        internal static readonly byte[] Truck = Record(0xA7, At(10, 15, 305), 1, new byte[] { 3 }, Word(55), new byte[] { 8 }, Word(423),
             new byte[] { 0xB9, 17, 0xFE }, Bytes(new ADRData { Value = 805 }), Word(142), Word(43), Word(102), Word(125), Word(578),
             new byte[] { 0x04, 13, 2, 0xFF }, Word(3), Word(2), new byte[] { 0xFE }, Word(1), Word(4));
 
@@ -44,7 +44,7 @@ namespace Tormera.Devices.DataCollection.ADR.Tests
         // A common header with a Pair and a Single array, PVR version 5, the vehicle details the
         // records carry, scheme FHWA13, alarm thresholds and automatic calibration blocks, and one
         // class mask per array; then the records.
-        private static byte[] PvrFile(DateTime finished, string firmware, params byte[][] records)
+        internal static byte[] PvrFile(DateTime finished, string firmware, params byte[][] records)
         {
             var ms = new MemoryStream();
             new BaseFileHeader

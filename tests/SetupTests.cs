@@ -17,7 +17,7 @@ namespace Tormera.Devices.DataCollection.ADR.Tests
         /// <summary>
         /// A setup with site, two arrays, a binned study with headings, a class tree and trigger operations.
         /// </summary>
-        private static ADRSetupFile BuildSetup()
+        internal static ADRSetupFile BuildSetup()
         {
             var setup = new ADRSetupFile();
             setup.CreateIfNotPresent(SetupFileBaseIdentifier.SetupFileInformation);
@@ -66,7 +66,7 @@ namespace Tormera.Devices.DataCollection.ADR.Tests
             return setup;
         }
 
-        private static byte[] Bytes(IAdrObjectBlock block)
+        internal static byte[] Bytes(IAdrObjectBlock block)
         {
             var stream = new MemoryStream();
             block.Write(stream);

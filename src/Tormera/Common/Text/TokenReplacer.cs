@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text.RegularExpressions;
@@ -6,15 +5,16 @@ using System.Text.RegularExpressions;
 namespace Tormera.Common.Text
 {
     /// <summary>
-    /// Replaces tokens written as {Name} in a text with the values a source object gives for those names.
+    /// Replaces tokens written as {Name} or {Name:format} in a text with the values a source object gives for those
+    /// names, formatted as string.Format does in the current culture.
     /// </summary>
     /// <typeparam name="T">The type of the source object.</typeparam>
     public abstract class TokenReplacer<T>
     {
         /// <summary>
-        /// Matches a token such as {DeviceId1}.
+        /// Matches a token such as {DeviceId1} or {DateStarted:yyyyMMdd}.
         /// </summary>
-        private static readonly Regex Token = new Regex(@"\{(\w+)\}");
+        private static readonly Regex Token = new Regex(@"\{(\w+)(:[^{}]*)?\}");
 
         /// <summary>
         /// Replaces each token in the text with the source's value for it; unknown tokens are left as they are.
@@ -27,7 +27,7 @@ namespace Tormera.Common.Text
             var values = new TokenValues();
             PopulateTokens(values, source);
             return Token.Replace(text, match => values.TryGetValue(match.Groups[1].Value, out object value)
-                                                    ? Convert.ToString(value, CultureInfo.CurrentCulture)
+                                                    ? string.Format(CultureInfo.CurrentCulture, "{0" + match.Groups[2].Value + "}", value)
                                                     : match.Value);
         }
 
