@@ -31,9 +31,9 @@ namespace Tormera.Devices.DataCollection.ADR.Tests
             new[] { flags }.Concat(BitConverter.GetBytes(time)).Concat(new[] { (byte)flow })
                 .Concat(elements.SelectMany(e => e)).ToArray();
 
-        // 3 axles, 55 mph, class 9, 42.3 ft; then a one-byte status 0x0001, gross 80.5 kips, spacings 14.2 and
-        // 4.3 ft, axle weights 10.2, 12.5 and 57.8 kips; then an automatic factor 3/2 and a
-        // temperature factor 1/4.
+        // 3 axles, 55 mph, class 9, 42.3 ft; then a one-byte status 0x0001, gross 80.5 kips,
+        // spacings 14.2 and 4.3 ft, axle weights 10.2, 12.5 and 57.8 kips; then an automatic factor
+        // 3/2 and a temperature factor 1/4.
         private static readonly byte[] Truck = Record(0xA7, At(10, 15, 305), 1, new byte[] { 3 }, Word(55), new byte[] { 8 }, Word(423),
             new byte[] { 0xB9, 17, 0xFE }, Bytes(new ADRData { Value = 805 }), Word(142), Word(43), Word(102), Word(125), Word(578),
             new byte[] { 0x04, 13, 2, 0xFF }, Word(3), Word(2), new byte[] { 0xFE }, Word(1), Word(4));
@@ -41,9 +41,21 @@ namespace Tormera.Devices.DataCollection.ADR.Tests
         // 62 mph, class 2; a one-byte status 0x7A in a block one byte longer than its elements.
         private static readonly byte[] Car = Record(0x86, At(10, 16, 20), 2, Word(62), new byte[] { 1, 0x01, 4, 0x85, 0xEE });
 
+        private static byte[] Words(params int[] values) => values.SelectMany(v => Bytes(new WORDField { Value = v })).ToArray();
+
+        private static byte[] Factors(params PvrCalibrationFactor[] factors) =>
+            new[] { (byte)factors.Length }.Concat(factors.SelectMany(Bytes)).ToArray();
+
+        private static BYTEFieldArray Mask(params byte[] bytes)
+        {
+            var mask = new BYTEFieldArray(4, "mask");
+            for (int i = 0; i < 4; i++) mask[i].Val = bytes[i];
+            return mask;
+        }
+
         // A common header with a Pair and a Single array, PVR version 5, the vehicle details the
-        // records carry, scheme FHWA13, alarm thresholds and automatic calibration blocks, and one
-        // class mask per array; then the records.
+        // records carry, scheme FHWA13, every header block but the maximum lengths, and one class
+        // mask per array; then the records.
         private static byte[] PvrFile(DateTime finished, string firmware, params byte[][] records)
         {
             var ms = new MemoryStream();
@@ -60,13 +72,19 @@ namespace Tormera.Devices.DataCollection.ADR.Tests
             details.Write(ms);
             new StringField(8, true, true) { Value = "FHWA13" }.Write(ms);
             var blocks = new ExtensibleFlagField(6);
-            blocks[(int)PvrHeaderDetail.AlarmThresholds] = true;
-            blocks[(int)PvrHeaderDetail.AutomaticCalibrationFactors] = true;
+            foreach (PvrHeaderDetail d in Enum.GetValues(typeof(PvrHeaderDetail)))
+                blocks[(int)d] = d != PvrHeaderDetail.MaximumLengths;
             blocks.Write(ms);
-            new AdrLengthBlock { Data = Bytes(new AlarmThresholds(2000, 3400, 400, 80, 1000, 80, 10, 3, 4)) }.Write(ms);
-            new AdrLengthBlock { Data = new byte[] { 1 }.Concat(Bytes(new PvrCalibrationFactor(0, 3, 2))).ToArray() }.Write(ms);
-            foreach (var part in new[] { new byte[] { 0, 0, 0x1F, 0xFF, 0, 0, 0, 0x03 } }.Concat(records))
-                ms.Write(part, 0, part.Length);
+            foreach (var payload in new[]
+                     {
+                         Words(150, 3, 20), Bytes(new AlarmThresholds(2000, 3400, 400, 80, 1000, 80, 10, 3, 4)),
+                         Factors(new PvrCalibrationFactor(0, 3, 4)), Factors(new PvrCalibrationFactor(1, 1, 4)), Factors(new PvrCalibrationFactor(0, 3, 2))
+                     })
+                new AdrLengthBlock { Data = payload }.Write(ms);
+            Mask(0, 0, 0x1F, 0xFF).Write(ms);
+            Mask(0, 0, 0, 0x03).Write(ms);
+            foreach (var record in records)
+                ms.Write(record, 0, record.Length);
             return ms.ToArray();
         }
 
@@ -102,8 +120,11 @@ namespace Tormera.Devices.DataCollection.ADR.Tests
             Assert.Equal("002, \"[PVROUT VERSION]\",", lines[0]);
             Assert.Equal(new[] { "\"MPH\", \"SPEED UNITS\",", "\"Feet\", \"LENGTH UNITS\",", "\"KIPS\", \"WEIGHT UNITS\"," }, lines.Skip(2).Take(3));
             Assert.Contains("Classification scheme = FHWA13", lines);
+            Assert.Equal(new[] { "Count Ratio and Timeouts (PVR)", "Count Ratio: 1.5" }, lines.SkipWhile(l => !l.StartsWith("Count Ratio and")).Take(2));
             Assert.Contains("Maximum Speed           ( mph): 80", lines);
-            Assert.Contains("1.5Factor \"1.5\" for calibration controller 1", lines);
+            Assert.Equal(new[] { "Initial Calibration", "0.75 for calibration ID 0 (initial calibration factor)", "Temperature Calibration",
+                    "0.25 temperature factor for calibration controller 2", "Automatic Calibration", "1.5Factor \"1.5\" for calibration controller 1" },
+                lines.SkipWhile(l => l != "Initial Calibration").Take(6));
             Assert.Contains("0x00001FFF classes recorded on array 1 of 2", lines);
             var data = lines.SkipWhile(l => l != "501, \"[START OF DATA]\",").Skip(1).ToArray();
             Assert.Equal(new[] { "1.500000,\"AUTO CALIBRATION FOR ARRAY 1\",", "0.250000,\"TEMPERATURE CALIBRATION FOR ARRAY 1\"," }, data.Take(2));
@@ -126,6 +147,7 @@ namespace Tormera.Devices.DataCollection.ADR.Tests
             Assert.True(pvr.VehiclesMayContain(PvrVehicleDetail.AxleWeights));
             Assert.False(pvr.VehiclesMayContain(PvrVehicleDetail.Headway));
             Assert.True(pvr.Contains(PvrHeaderDetail.AlarmThresholds));
+            Assert.Equal(3, pvr.InitialAutomaticCalibrationFactors.Factors.Single().wMul.Value);
             Assert.False(pvr.Contains(PvrHeaderDetail.MaximumLengths));
             var flow = pvr.GetDetailsForFlow(2);
             Assert.Equal(new object[] { ADRSensorArrayType.Single, 1, 0 }, new object[] { flow.ArrayType, flow.ArrayNumber, flow.FlowWithinArray });

@@ -48,7 +48,7 @@ namespace Tormera.Devices.DataCollection.ADR.PVR {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to PVR.
+        ///   Looks up a localized string similar to (PVR).
         /// </summary>
         internal static string BlockTitleEncoding {
             get {
