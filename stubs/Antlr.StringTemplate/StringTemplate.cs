@@ -16,11 +16,10 @@ namespace Antlr.StringTemplate
 	/// <list type="bullet">
 	/// <item><c>$name$</c> an attribute; <c>$name.Property.Property$</c> public properties read by reflection.</item>
 	/// <item><c>$list:{item | text}$</c> the text (from its first non-space) once per element (<c>it</c> when no name is given), with
-	/// <c>i</c> counting from 1 and <c>i0</c> from 0; a single value counts as a list of one, null as an empty one.</item>
+	/// <c>i</c> counting from 1; a single value counts as a list of one, null as an empty one.</item>
 	/// <item><c>$expr; separator="text", format="xml-encode"$</c> options: the text put between list elements, and
 	/// XML escaping of each value written.</item>
-	/// <item><c>$if(expr)$ … $elseif(!expr)$ … $else$ … $endif$</c>: false for null, false, and empty lists.</item>
-	/// <item><c>$! comment !$</c>; a backslash before '$', '{', '}' or '\' writes that character.</item>
+	/// <item><c>$if(expr)$ … $else$ … $endif$</c>: false for null, false, and empty lists.</item>
 	/// </list>
 	/// A name that is neither set, declared nor bound by an enclosing list text, an unknown property and a syntax
 	/// error are reported to <see cref="ErrorListener"/>; they render as nothing.
@@ -119,7 +118,6 @@ namespace Antlr.StringTemplate
 					var scope = new Dictionary<string, object> {
 						{ anonymous.Argument ?? "it", item },
 						{ "i", index + 1 },
-						{ "i0", index },
 					};
 					var inner = new List<Dictionary<string, object>>(scopes) { scope };
 					var text = new StringBuilder();
@@ -130,7 +128,7 @@ namespace Antlr.StringTemplate
 				value = results;
 			}
 
-			return expression.Negate ? (object)!IsTrue(value) : value;
+			return value;
 		}
 
 		private object Lookup(string name, List<Dictionary<string, object>> scopes)
@@ -227,7 +225,6 @@ namespace Antlr.StringTemplate
 		private class Expression
 		{
 			public string[] Path;
-			public bool Negate;
 			public readonly List<AnonymousTemplate> Templates = new List<AnonymousTemplate>();
 			public string Separator = string.Empty;
 			public bool XmlEncode;
@@ -261,8 +258,8 @@ namespace Antlr.StringTemplate
 			}
 
 			/// <summary>
-			/// Reads nodes up to the end, a closing '}' (inside list text, consumed) or an $elseif$, $else$ or
-			/// $endif$ tag (left in place after its '$'), and says which one stopped it.
+			/// Reads nodes up to the end, a closing '}' (inside list text, consumed) or an $else$ or $endif$ tag
+			/// (left in place after its '$'), and says which one stopped it.
 			/// </summary>
 			private List<Node> ParseNodes(bool inAnonymous, out string stop)
 			{
@@ -272,12 +269,6 @@ namespace Antlr.StringTemplate
 				while (_position < _text.Length)
 				{
 					var c = _text[_position];
-					if (c == '\\' && _position + 1 < _text.Length && "${}\\".IndexOf(_text[_position + 1]) >= 0)
-					{
-						text.Append(_text[_position + 1]);
-						_position += 2;
-						continue;
-					}
 					if (c == '}' && inAnonymous)
 					{
 						_position++;
@@ -297,22 +288,13 @@ namespace Antlr.StringTemplate
 						text.Clear();
 					}
 					_position++;
-					if (Skip("!"))
-					{
-						var end = _text.IndexOf("!$", _position, StringComparison.Ordinal);
-						if (end < 0)
-						{
-							throw Error("unterminated comment");
-						}
-						_position = end + 2;
-					}
-					else if (Skip("if("))
+					if (Skip("if("))
 					{
 						nodes.Add(ParseIf(inAnonymous));
 					}
-					else if (At("elseif(") || At("else$") || At("endif$"))
+					else if (At("else$") || At("endif$"))
 					{
-						stop = _text.Substring(_position, _text.IndexOfAny(new[] { '(', '$' }, _position) - _position);
+						stop = _text.Substring(_position, _text.IndexOf('$', _position) - _position);
 						return nodes;
 					}
 					else
@@ -341,11 +323,7 @@ namespace Antlr.StringTemplate
 				{
 					string stop;
 					node.Branches.Add(new KeyValuePair<Expression, List<Node>>(condition, ParseNodes(inAnonymous, out stop)));
-					if (condition != null && Skip("elseif("))
-					{
-						condition = ParseCondition();
-					}
-					else if (condition != null && Skip("else$"))
+					if (condition != null && Skip("else$"))
 					{
 						condition = null;
 					}
@@ -362,10 +340,7 @@ namespace Antlr.StringTemplate
 
 			private Expression ParseCondition()
 			{
-				SkipSpaces();
-				var negate = Skip("!");
 				var condition = ParseExpression();
-				condition.Negate = negate;
 				SkipSpaces();
 				if (!Skip(")"))
 				{
