@@ -101,7 +101,7 @@ namespace Tormera.Devices.DataCollection.ADR.Tests
                          container.GetAllInstances<MultipleFileLoader>().Select(l => l.GetType()).OrderBy(t => t.Name));
             var replacer = container.GetInstance<TokenReplacer<AdrBinnedDataFile>>();
             Assert.IsType<BinnedFileTokenReplacer>(replacer);
-            Assert.Equal("Site 17 Binned 2026 {Lane}", replacer.Replace("Site {DeviceId1} {FileType} {DateStarted:yyyy} {Lane}", Binned()));
+            Assert.Equal("Site 17 Binned {Lane}", replacer.Replace("Site {DeviceId1} {FileType} {Lane}", Binned()));
         }
 
         [Fact]

@@ -5,16 +5,16 @@ using System.Text.RegularExpressions;
 namespace Tormera.Common.Text
 {
     /// <summary>
-    /// Replaces tokens written as {Name} or {Name:format} in a text with the values a source object gives for those
-    /// names, formatted as string.Format does in the current culture.
+    /// Replaces tokens written as {Name} in a text with the values a source object gives for those names, written
+    /// in the current culture.
     /// </summary>
     /// <typeparam name="T">The type of the source object.</typeparam>
     public abstract class TokenReplacer<T>
     {
         /// <summary>
-        /// Matches a token such as {DeviceId1} or {DateStarted:yyyyMMdd}.
+        /// Matches a token such as {DeviceId1}.
         /// </summary>
-        private static readonly Regex Token = new Regex(@"\{(\w+)(:[^{}]*)?\}");
+        private static readonly Regex Token = new Regex(@"\{(\w+)\}");
 
         /// <summary>
         /// Replaces each token in the text with the source's value for it; unknown tokens are left as they are.
@@ -27,7 +27,7 @@ namespace Tormera.Common.Text
             var values = new TokenValues();
             PopulateTokens(values, source);
             return Token.Replace(text, match => values.TryGetValue(match.Groups[1].Value, out object value)
-                                                    ? string.Format(CultureInfo.CurrentCulture, "{0" + match.Groups[2].Value + "}", value)
+                                                    ? System.Convert.ToString(value, CultureInfo.CurrentCulture)
                                                     : match.Value);
         }
 
