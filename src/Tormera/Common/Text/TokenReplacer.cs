@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text.RegularExpressions;
@@ -6,7 +5,8 @@ using System.Text.RegularExpressions;
 namespace Tormera.Common.Text
 {
     /// <summary>
-    /// Replaces tokens written as {Name} in a text with the values a source object gives for those names.
+    /// Replaces tokens written as {Name} in a text with the values a source object gives for those names, written
+    /// in the current culture.
     /// </summary>
     /// <typeparam name="T">The type of the source object.</typeparam>
     public abstract class TokenReplacer<T>
@@ -27,7 +27,7 @@ namespace Tormera.Common.Text
             var values = new TokenValues();
             PopulateTokens(values, source);
             return Token.Replace(text, match => values.TryGetValue(match.Groups[1].Value, out object value)
-                                                    ? Convert.ToString(value, CultureInfo.CurrentCulture)
+                                                    ? System.Convert.ToString(value, CultureInfo.CurrentCulture)
                                                     : match.Value);
         }
 
