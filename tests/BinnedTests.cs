@@ -160,6 +160,7 @@ namespace Tormera.Devices.DataCollection.ADR.Tests
             Assert.Contains("Count Ratio and Timeouts (Binned Header)", text);
             Assert.Contains("Study 1: Unbalanced=EITHER No Speed=FALSE No Loop=FALSE", text);
             Assert.Contains("Study 2: Unbalanced=EITHER No Speed=TRUE", text);
+            Assert.Contains("Off Scale=TRUE Other=FALSE" + Environment.NewLine, text);
         }
 
         [Fact]

@@ -71,6 +71,14 @@ namespace Tormera.Devices.DataCollection.ADR.Tests
         }
 
         [Fact]
+        public void AFileWithNoEndTimeEndsWithTheIntervalOfItsLastVehicle()
+        {
+            var binned = new VehicleBinner().Process(Pvr(DateTime.MaxValue, At(8, 10, 0), At(9, 20, 1)));
+
+            Assert.Equal(Day.AddHours(10), binned.Data.Last().FullEndTime);
+        }
+
+        [Fact]
         public void ProcessRaisesItsEventsInOrder()
         {
             var events = new List<string>();

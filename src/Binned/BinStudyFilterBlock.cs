@@ -116,9 +116,8 @@ namespace Tormera.Devices.DataCollection.ADR.Binned
             }
 
             var sRetval = retval.ToString();
-            // Removes the final line break written by WriteLine, which assumes a two-character
-            // newline.
-            return sRetval.Length > 0 ? sRetval.Substring(0, sRetval.Length - 2) : sRetval;
+            // Removes the final line break written by WriteLine.
+            return sRetval.Length > 0 ? sRetval.Substring(0, sRetval.Length - Environment.NewLine.Length) : sRetval;
         }
         #endregion
     }

@@ -52,8 +52,8 @@ namespace Tormera.Devices.DataCollection.ADR.Operations
 
                     var currentTime = current.Start.AddMinutes(MainInterval);
                     // Trailing empty intervals are emitted so the output reaches Finished even
-                    // when the last vehicle came earlier.
-                    while (current.End < sourceData.Finished)
+                    // when the last vehicle came earlier; a file with no end time stops at its last vehicle.
+                    while (current.End < sourceData.ActualFinished)
                     {
                         var end = sourceData.Finished.SnapToInterval(TimeSpan.FromMinutes(1));
                         do
