@@ -7,12 +7,10 @@ namespace Tormera.Devices.DataCollection.ADR.Binned
 {
     /// <summary>
     /// One interval record of a binned file: the per-array totals followed by the values of each study.
-    /// Layout: the end time as minutes after midnight (little-endian WORD), then each value as a little-endian DWORD.
+    /// Layout: the end time as minutes after midnight (a <see cref="WORDField"/>), then each value as an <see cref="ADRData"/>.
     /// </summary>
     public class BinnedDataInterval
     {
-        private const int EndTimeSize = 2;
-        private const int ValueSize = 4;
         private bool _incomplete;
 
         /// <summary>
@@ -43,9 +41,10 @@ namespace Tormera.Devices.DataCollection.ADR.Binned
         public BinnedDataInterval(int valueCount, Stream input, DateTime intervalStart)
             : this(valueCount)
         {
-            var record = BinaryFieldIO.ReadBytes(input, EndTimeSize + (ValueSize * valueCount));
+            var endTime = new WORDField();
+            endTime.Read(input);
             FullStartTime = intervalStart;
-            FullEndTime = intervalStart.Date.AddMinutes(record[0] | (record[1] << 8));
+            FullEndTime = intervalStart.Date.AddMinutes(endTime.Value);
             if (FullEndTime <= intervalStart)
             {
                 FullEndTime = FullEndTime.AddDays(1);
@@ -53,7 +52,7 @@ namespace Tormera.Devices.DataCollection.ADR.Binned
 
             for (var i = 0; i < valueCount; i++)
             {
-                Values[i] = BitConverter.ToInt32(record, EndTimeSize + (ValueSize * i));
+                Values[i] = new ADRData(input).Value;
             }
         }
 
@@ -86,7 +85,7 @@ namespace Tormera.Devices.DataCollection.ADR.Binned
             new WORDField((int)EndTime.TotalMinutes).Write(output);
             foreach (var value in Values)
             {
-                output.Write(BitConverter.GetBytes(value), 0, ValueSize);
+                new ADRData { Value = value }.Write(output);
             }
             return true;
         }

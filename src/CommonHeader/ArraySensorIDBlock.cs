@@ -25,9 +25,7 @@ namespace Tormera.Devices.DataCollection.ADR.CommonHeader
         {
             var count = new BYTEField();
             count.Read(iStream);
-            SensorID = new byte[count.Val];
-            if (iStream.Read(SensorID, 0, SensorID.Length) < SensorID.Length)
-                throw new EndOfStreamException();
+            SensorID = BinaryFieldIO.ReadBytes(iStream, count.Val);
         }
 
         /// <summary>
