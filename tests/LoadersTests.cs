@@ -47,6 +47,9 @@ namespace Tormera.Devices.DataCollection.ADR.Tests
             document.Save(files["main.xmlsetup"] = Path.Combine(_folder, "main.xmlsetup"));
             Assert.True(Adr6000Tests.MakePackage().GenerateConfigurationPackage(files["site.6000cfg"] = Path.Combine(_folder, "site.6000cfg")));
             Save("notes.txt", System.Text.Encoding.ASCII.GetBytes("Not an ADR file."));
+            Save("note.xml", System.Text.Encoding.ASCII.GetBytes("<?xml version=\"1.0\"?><note><to>someone</to><body>not a setup</body></note>"));
+            Save("page.xml", System.Text.Encoding.ASCII.GetBytes("<html/>"));
+            Save("other.xmlsetup", System.Text.Encoding.ASCII.GetBytes("<ADRSetupFile><to>someone</to></ADRSetupFile>"));
             return files;
         }
 
@@ -77,6 +80,9 @@ namespace Tormera.Devices.DataCollection.ADR.Tests
             Assert.Equal(typeof(ADRSetupFile), Load(loader, files["main.xmlsetup"]));
             Assert.Equal(typeof(ADR6000ConfigurationPackage), Load(loader, files["site.6000cfg"]));
             Assert.Null(Load(loader, files["notes.txt"]));
+            Assert.Null(Load(loader, files["note.xml"]));
+            Assert.Null(Load(loader, files["page.xml"]));
+            Assert.Null(Load(loader, files["other.xmlsetup"]));
         }
 
         [Fact]

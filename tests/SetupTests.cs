@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -222,6 +223,68 @@ namespace Tormera.Devices.DataCollection.ADR.Tests
             Assert.Contains("ArraySettings.ArrayDetails.Array[2]", names);
             Assert.Contains("BinnedData.StudyDetails.Study[1].Headings.Heading[2].HeadingType", names);
             Assert.Throws<ArgumentOutOfRangeException>(() => arrays.ActiveArrayCount = 65);
+        }
+
+        [Fact]
+        public void ThePropertyGridCreatesFindsAndRemovesEachNullableSettingByItsPropertyName()
+        {
+            var setup = new ADRSetupFile();
+            setup.CreateIfNotPresent(SetupFileBaseIdentifier.SetupFileInformation);
+            foreach (var owner in new ISetupObjectCollection[] { setup, new BinnedDataSetup(), new StudySettings() })
+            {
+                var properties = TypeDescriptor.GetProperties(owner).Cast<PropertyDescriptor>()
+                    .Where(property => property.Attributes.OfType<EditorAttribute>().Any(editor => editor.EditorTypeName.Contains("NullableTypeEditor")));
+                Assert.NotEmpty(properties);
+                foreach (var property in properties)
+                {
+                    owner.CreateIfNotPresent(property.Name);
+                    Assert.NotNull(owner[property.Name]);
+                    Assert.Same(owner[property.Name], property.GetValue(owner));
+                    owner.Remove(property.Name);
+                    Assert.Null(property.GetValue(owner));
+                }
+            }
+        }
+
+        [Fact]
+        public void ANullHeadingTypeReadsNullAndCanBeSetAgain()
+        {
+            var heading = new HeadingSettings(BinnedStudyHeadingType.Speed, 10, 20);
+            heading.HeadingType = null;
+            var back = new HeadingSettings();
+            var bytes = Bytes(heading);
+            back.Read(new MemoryStream(bytes), bytes.Length);
+
+            Assert.Null(back.HeadingType);
+            Assert.NotNull(back.ToXmlElement(new XmlDocument()));
+            back.HeadingType = BinnedStudyHeadingType.Class;
+            bytes = Bytes(back);
+            var again = new HeadingSettings();
+            again.Read(new MemoryStream(bytes), bytes.Length);
+            Assert.Equal(BinnedStudyHeadingType.Class, again.HeadingType);
+        }
+
+        [Fact]
+        public void AHeadingLimitChangeIsRaisedAfterAnXmlLoad()
+        {
+            var document = new XmlDocument();
+            document.AppendChild(BuildSetup().ToXmlElement(document));
+            var setup = (ADRSetupFile)new ADRSetupFile().FromXmlElement(document.DocumentElement);
+            var names = new List<string>();
+            setup.Changed += (sender, e) => names.Add(e.Name);
+
+            setup.BinnedData.StudyDetails[1].Headings[2].Limits[0].Value = 9000;
+
+            Assert.Contains(names, name => name.StartsWith("BinnedData.StudyDetails.Study[1].Headings.Heading[2].HeadingLimits.Limits[0]"));
+        }
+
+        [Fact]
+        public void EmptySiteDetailsFailTheSiteAndStationChecks()
+        {
+            var failures = new List<string>();
+            new SiteSettings().PerformValidation((sender, failure) => { failures.Add(failure.Id); return true; }, null);
+
+            Assert.Equal(new[] { "SITE001", "STA001" }, failures);
         }
 
         [Theory]

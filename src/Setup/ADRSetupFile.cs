@@ -274,6 +274,23 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
 
 
 		/// <summary>
+		/// The properties <see cref="EventDataRecording"/> and <see cref="LogDataRecording"/> stand for the identifiers
+		/// <see cref="SetupFileBaseIdentifier.EventData"/> and <see cref="SetupFileBaseIdentifier.LogData"/>; every other property has its identifier's name.
+		/// </summary>
+		protected override SetupFileBaseIdentifier IdNamed( string name )
+		{
+			switch( name )
+			{
+				case nameof( EventDataRecording ):
+					return SetupFileBaseIdentifier.EventData;
+				case nameof( LogDataRecording ):
+					return SetupFileBaseIdentifier.LogData;
+				default:
+					return base.IdNamed( name );
+			}
+		}
+
+		/// <summary>
 		/// Provide an enumerator over the keys in a reasonable order.
 		/// </summary>
 		/// <returns>An enumerator that yields identifiers from this object in specific order.</returns>

@@ -171,6 +171,7 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
                 GetUnitConverter(element.Attributes["Units"].InnerText);
             }
 
+            UnbindChangedEventHandler();
             // Empty element text yields an empty limits array. This mirrors ToXmlElement, which
             // writes no text when there are no limits.
             _limits = new WORDField[0];
@@ -184,6 +185,7 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
                     _limits[i] = new WORDField(System.Convert.ToInt32(UnitConverter.Parse(limits[i])));
                 }
             }
+            BindChangedEventHandler();
             return this;
         }
 

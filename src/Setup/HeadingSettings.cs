@@ -49,7 +49,7 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
 
         public BinnedStudyHeadingType? HeadingType
         {
-            get => (this[HeadingDetail.HeadingType] as SetupObjectEnumeratedValue<BinnedStudyHeadingType>).Value;
+            get => (this[HeadingDetail.HeadingType] as SetupObjectEnumeratedValue<BinnedStudyHeadingType>)?.Value;
             set
             {
                 if (value != null)

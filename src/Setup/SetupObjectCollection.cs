@@ -60,11 +60,11 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
         public bool ContainsKey(T id) => _blocks.ContainsKey(Convert.ToInt32(id));
 
         /// <summary>
-        /// Adds the block for <paramref name="id"/> with its default value when it is absent.
+        /// Adds the block for <paramref name="id"/> with its default value when it is absent or holds no value.
         /// </summary>
         public void CreateIfNotPresent(T id)
         {
-            if (!ContainsKey(id))
+            if (!ContainsKey(id) || this[id] is SetupObjectNullValue)
             {
                 this[id] = GetSetupObject(id);
             }
@@ -123,7 +123,7 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
 
         protected void SetFromDateTime(T id, DateTime? value) => Dates.SetValue(this, id, value);
 
-        protected string RetrieveAsString(T id) => (this[id] as SetupObjectStringValue)?.Text;
+        protected string RetrieveAsString(T id) => (this[id] as SetupObjectStringValue)?.Text ?? string.Empty;
 
         protected void SetFromString(T id, string value) => SetBlockValue<SetupObjectStringValue>(id, value != null, block => block.Text = value);
 
@@ -201,12 +201,20 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
 
         #region IXmlConvertible Members
 
+        /// <exception cref="XmlException">The element, or one of its settings, is not named as <see cref="ToXmlElement"/> names them.</exception>
         public virtual object FromXmlElement(XmlElement element)
         {
+            if (element.Name != GetType().Name)
+            {
+                throw new XmlException(string.Format(CultureInfo.CurrentCulture, "{0} is not a {1} element.", element.Name, GetType().Name));
+            }
             _blocks.DetachAll();
             foreach (var setting in element.ChildNodes.OfType<XmlElement>())
             {
-                var id = (T)Enum.Parse(typeof(T), setting.Name);
+                if (!Enum.TryParse(setting.Name, out T id))
+                {
+                    throw new XmlException(string.Format(CultureInfo.CurrentCulture, "{0} is not a known {1}.", setting.Name, typeof(T).Name));
+                }
                 var value = setting.ChildNodes.OfType<XmlElement>().First();
                 var block = value.Name == nameof(SetupObjectNullValue) ? new SetupObjectNullValue() : GetSetupObject(id);
                 ((IXmlConvertible)block).FromXmlElement(value);
@@ -245,7 +253,10 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
 
         void ISetupObjectCollection.Remove(string name) => this[IdNamed(name)] = null;
 
-        private static T IdNamed(string name) => (T)Enum.Parse(typeof(T), name);
+        /// <summary>
+        /// Gets the identifier that the property <paramref name="name"/> stands for: the identifier of that name unless a derived collection names its property otherwise.
+        /// </summary>
+        protected virtual T IdNamed(string name) => (T)Enum.Parse(typeof(T), name);
 
         #endregion
     }
