@@ -18,8 +18,7 @@ namespace Tormera.Devices.DataCollection.ADR
 		/// <returns><c>true</c> if the converter will convert <typeparamref name="T"/> to <paramref name="destinationType"/>, <c>false</c> otherwise.</returns>
 		public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
 		{
-			// Declares T itself as a conversion target. Such conversions are passed on to the base
-			// converter.
+			// Declares T itself as a conversion target; ConvertTo hands a T back as it is.
 			if (destinationType == typeof(T))
 				return true;
 
@@ -50,6 +49,10 @@ namespace Tormera.Devices.DataCollection.ADR
 				{
 					retval = "[Present]";
 				}
+			}
+			else if (destinationType == typeof(T) && value is T)
+			{
+				retval = value;
 			}
 			else
 			{

@@ -94,11 +94,11 @@ namespace Tormera.Devices.DataCollection.ADR
 				throw new ArgumentNullException("input", new ResourceManager( GetType() ).GetString("inputNullNotAllowed"));
 			}
 
-			// ReadByte returns -1 at end of stream, and the cast turns that into 255. A short
-			// stream therefore yields 255 fields without any error.
-			_hourBegin = (byte)input.ReadByte();
-			_hourEnd = (byte)input.ReadByte();
-			_interval = (byte)input.ReadByte();
+			// A stream that ends within the three bytes throws EndOfStreamException.
+			var bytes = BinaryFieldIO.ReadBytes(input, 3);
+			_hourBegin = bytes[0];
+			_hourEnd = bytes[1];
+			_interval = bytes[2];
 		}
 
 		/// <summary>
@@ -138,9 +138,9 @@ namespace Tormera.Devices.DataCollection.ADR
 		/// <returns>Compares the values of the left and right operands and indicates whether they are the same.</returns>
 		public static bool operator==(PeakIntervalEntry left, PeakIntervalEntry right)
 		{
-			// Both operands must be non-null, because each is dereferenced; even a check like
-			// entry == null throws NullReferenceException. Equals and GetHashCode are not
+			// A null operand equals only another null. Equals and GetHashCode are not
 			// overridden, so collections still compare by reference.
+			if (ReferenceEquals(left, null) || ReferenceEquals(right, null)) return ReferenceEquals(left, right);
 			if (left.HourBegin == right.HourBegin &&
 				left.HourEnd == right.HourEnd &&
 				left.Interval == right.Interval) return true;
@@ -156,6 +156,7 @@ namespace Tormera.Devices.DataCollection.ADR
 		/// <returns>Compares the values of the left and right operands and indicates whether they are different.</returns>
 		public static bool operator!=(PeakIntervalEntry left, PeakIntervalEntry right)
 		{
+			if (ReferenceEquals(left, null) || ReferenceEquals(right, null)) return !ReferenceEquals(left, right);
 			if (( left.HourBegin != right.HourBegin ||
 				left.HourEnd != right.HourEnd ) ||
 				left.Interval != right.Interval) return true;

@@ -125,6 +125,21 @@ namespace Tormera.Devices.DataCollection.ADR.Tests
 				Assert.Equal(original.DeviceConfiguration, package.DeviceConfiguration);
 				Assert.Equal(Bytes(original.StudyConfiguration), Bytes(package.StudyConfiguration));
 			}
+			var names = new List<string>();
+			read.Changed += (sender, e) => names.Add(e.Name);
+			read.StudyConfiguration.SiteDetails.SiteId = "SITE00000002";
+			Assert.Equal(new[] { "StudyConfiguration.SiteDetails.SiteId" }, names);
+		}
+
+		[Fact]
+		public void AConfigurationThatCannotBeGeneratedWritesNoPackage()
+		{
+			var package = new ADR6000ConfigurationPackage();
+			package.StudyConfiguration.CreateIfNotPresent(SetupFileBaseIdentifier.SetupFileInformation);
+			var path = Path.Combine(_folder, "site.6000cfg");
+
+			Assert.False(package.GenerateConfigurationPackage(path));
+			Assert.False(File.Exists(path));
 		}
 
 		[Fact]

@@ -18,8 +18,9 @@ namespace Tormera.Devices.DataCollection.ADR.Tests
             new[] { (byte)payload.Length, (byte)(payload.Length >> 8) }.Concat(payload).ToArray();
 
         // A version 2 header with a sensor-array block (flag 3), a GPS block (5), a file-info block (6)
-        // and an enhanced array block (8).
-        private static byte[] HeaderBytes(int marker = 0xFF, int version = 2)
+        // and an enhanced array block (8); extended, the GPS entry has an extension group and a block
+        // with the top flag (20) follows.
+        private static byte[] HeaderBytes(int marker = 0xFF, int version = 2, bool extended = false)
         {
             var ms = new MemoryStream();
             ms.WriteByte((byte)marker);
@@ -28,14 +29,16 @@ namespace Tormera.Devices.DataCollection.ADR.Tests
             new AdrRtc { Date = Start.AddDays(1) }.Write(ms);
             var rest = new List<byte> { 0x00, 0x11, 0x22, 0x33, 0x44, 0x55, 0x66, 0x77, 0x10, 0x02, 0x34, 0x12 };
             rest.AddRange(Encoding.ASCII.GetBytes("000000000042000000000007"));
-            rest.AddRange(new byte[] { 2, 0xE8, 0x02 });
+            rest.AddRange(extended ? new byte[] { 2, 0xE8, 0x82, 0x40 } : new byte[] { 2, 0xE8, 0x02 });
             rest.AddRange(Block((byte)ADRSensorArrayType.Pair, (byte)ADRSensorArrayType.Single));
             // One GPS entry: southern hemisphere and type flags, type, 51deg 30.5', 1deg 12.3456'.
-            rest.AddRange(Block(1, 0x11, 0, 51, 0x68, 0xA7, 0x04, 0x00, 1, 0x40, 0xE2, 0x01, 0x00));
+            var gps = new byte[] { 1, 0x11, 0, 51, 0x68, 0xA7, 0x04, 0x00, 1, 0x40, 0xE2, 0x01, 0x00 };
+            rest.AddRange(Block(extended ? gps.Take(1).Concat(new byte[] { 0x91, 0x01 }).Concat(gps.Skip(2)).Concat(Block(0xAB)).ToArray() : gps));
             rest.AddRange(Block(0x13));
             // One array: number 1, Pair, sensor-ID and axle-count sections in a 7-byte info block.
             rest.AddRange(Block(new byte[] { 1, 1, (byte)ADRSensorArrayType.Pair, 0x11 }
                 .Concat(Block(2, 0x01, 0x1A, 250, 0, 30, 0)).ToArray()));
+            if (extended) rest.AddRange(Block(9));
             ms.Write(rest.ToArray(), 0, rest.Count);
             return ms.ToArray();
         }
@@ -69,13 +72,15 @@ namespace Tormera.Devices.DataCollection.ADR.Tests
             Assert.Null(header.SensorInfo);
         }
 
-        [Fact]
-        public void AWrittenHeaderIsTheOneRead()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void AWrittenHeaderIsTheOneRead(bool extended)
         {
             var output = new MemoryStream();
-            ReadHeader().Write(output);
+            new BaseFileHeader(new MemoryStream(HeaderBytes(extended: extended))).Write(output);
 
-            Assert.Equal(HeaderBytes(), output.ToArray());
+            Assert.Equal(HeaderBytes(extended: extended), output.ToArray());
         }
 
         [Fact]
@@ -131,6 +136,11 @@ namespace Tormera.Devices.DataCollection.ADR.Tests
         {
             Assert.Throws<FatalFileReaderException>(() => new BaseFileHeader(new MemoryStream(HeaderBytes(marker: 0xFE))));
             Assert.Throws<IOException>(() => new BaseFileHeader(new MemoryStream(HeaderBytes(version: 3))));
+
+            var truncated = new BaseFileHeader(new MemoryStream(HeaderBytes().Take(HeaderBytes().Length - 3).ToArray()));
+            Assert.False(truncated.PerformValidation((s, f) => true, null));
+            Assert.Null(truncated.ArrayInfo);
+            truncated.Write(new MemoryStream());
         }
 
         [Fact]
@@ -177,6 +187,8 @@ namespace Tormera.Devices.DataCollection.ADR.Tests
 
             Assert.Equal(new object[] { 300, (byte)7, (byte)5, WIMAlgorithmSetting.Negetive }, new object[] { entry.Debounce, entry.Sensitivity, entry.Offset, entry.WimAlgorithm });
             Assert.Equal(bytes, output.ToArray());
+            entry.Offset = 6;
+            Assert.Equal(WIMAlgorithmSetting.Negetive, entry.WimAlgorithm);
         }
     }
 }

@@ -96,8 +96,14 @@ namespace Tormera.Devices.DataCollection.ADR.Tests
             new PeakIntervalEntry(7, 9, 15).Write(stream);
             stream.Position = 0;
 
-            Assert.Equal("7,9,15,", new PeakIntervalEntry(stream).ToString());
+            var entry = new PeakIntervalEntry(stream);
+            Assert.Equal("7,9,15,", entry.ToString());
             Assert.Equal(3, stream.Position);
+            Assert.True(entry == new PeakIntervalEntry(7, 9, 15));
+            Assert.False(entry == null);
+            Assert.True(entry != null);
+            Assert.True((PeakIntervalEntry)null == null);
+            Assert.Throws<EndOfStreamException>(() => new PeakIntervalEntry(new MemoryStream(new byte[] { 7, 9 })));
             var error = Assert.Throws<ArgumentNullException>(() => new PeakIntervalEntry().Read(null));
             Assert.StartsWith("Input may not be NULL", error.Message);
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Tormera.Data.Binary;
@@ -134,6 +135,21 @@ namespace Tormera.Devices.DataCollection.ADR.Tests
             Assert.StartsWith("04/03/21 10:16:02  2+ 007A  2  62", data[3]);
             Assert.Contains(" 10  13  58 ", data[2]);
             Assert.All(data.Skip(2).Take(2), l => Assert.Equal(heading.Length + 1, l.Length));
+
+            var culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            culture.DateTimeFormat.DateSeparator = "-";
+            culture.DateTimeFormat.TimeSeparator = ".";
+            culture.NumberFormat.NumberDecimalSeparator = ",";
+            var previous = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = culture;
+            try
+            {
+                Assert.EndsWith(string.Join(Environment.NewLine, data), Read(Truck, Car).ToString());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = previous;
+            }
         }
 
         [Theory]
@@ -216,9 +232,11 @@ namespace Tormera.Devices.DataCollection.ADR.Tests
         {
             var pvrPath = Path.GetTempFileName();
             var otherPath = Path.GetTempFileName();
+            var truncatedPath = Path.GetTempFileName();
             try
             {
                 File.WriteAllBytes(pvrPath, PvrFile(DateTime.MaxValue, "2.0", Truck, Car));
+                File.WriteAllBytes(truncatedPath, PvrFile(DateTime.MaxValue, "2.0", Truck, Car.Take(Car.Length - 2).ToArray()));
                 File.WriteAllText(otherPath, "<?xml version=\"1.0\"?><Setup />");
                 object loaded = null;
                 var loader = new PvrDataFileLoader();
@@ -226,11 +244,14 @@ namespace Tormera.Devices.DataCollection.ADR.Tests
                 Assert.True(loader.Load(pvrPath, f => (loaded = f) != null));
                 Assert.Equal(2, Assert.IsType<PvrDataFile>(loaded).Vehicles.Count);
                 Assert.False(loader.Load(otherPath, f => throw new InvalidOperationException()));
+                Assert.True(loader.Load(truncatedPath, f => (loaded = f) != null));
+                Assert.Single(Assert.IsType<PvrDataFile>(loaded).Vehicles);
             }
             finally
             {
                 File.Delete(pvrPath);
                 File.Delete(otherPath);
+                File.Delete(truncatedPath);
             }
         }
     }

@@ -165,6 +165,16 @@ namespace Tormera.Devices.DataCollection.ADR.Tests
             Assert.ThrowsAny<FileReaderException>(() => new ADRSetupFile().Read(new MemoryStream(data), data.Length));
         }
 
+        [Fact]
+        public void ABlockReadFromAStreamThatEndsEarlyHoldsOnlyTheBytesThere()
+        {
+            Assert.Equal(new byte[] { 1, 2 }, new AdrObjectBlock(new MemoryStream(new byte[] { 1, 2 }), 4).Data);
+
+            var filter = new VehicleMonitorFilter();
+            Assert.Equal(2, filter.Read(new MemoryStream(new byte[] { 0x01, 0x05 }), 3));
+            Assert.Equal(new[] { true, true, true, false }, new[] { filter.VehicleStatus, filter.ArrivalTime, filter.FlowInformation, filter.Class });
+        }
+
         private static bool Validate(ICanValidate item, List<string> failures)
         {
             return item.PerformValidation((sender, failure) => { failures.Add(failure.Id); return false; }, null);

@@ -59,9 +59,8 @@ namespace Tormera.Devices.DataCollection.ADR.Binned
         /// <param name="input">The input stream to read content from</param>
         public void Read(Stream input)
         {
-            // ReadByte returns -1 at end of stream, and that -1 is cast unchecked into the enum,
-            // which later breaks the lookup in ToString.
-            _unitValue = (FileLengthUnit)input.ReadByte();
+            // A stream already at its end throws EndOfStreamException; the byte is not range-checked.
+            _unitValue = (FileLengthUnit)BinaryFieldIO.ReadBytes(input, 1)[0];
         }
 
         /// <summary>

@@ -60,9 +60,8 @@ namespace Tormera.Devices.DataCollection.ADR.Binned
         /// <param name="input">The input stream to read content from</param>
         public void Read(Stream input)
         {
-            // At end of stream ReadByte returns -1, and that -1 is stored as the unit without any
-            // check.
-            _unitValue = (FileSpeedUnit)input.ReadByte();
+            // A stream already at its end throws EndOfStreamException.
+            _unitValue = (FileSpeedUnit)BinaryFieldIO.ReadBytes(input, 1)[0];
         }
 
         /// <summary>

@@ -54,7 +54,7 @@ namespace Tormera.Devices.DataCollection.ADR.Binned
         /// <param name="input">The input stream to read content from</param>
         public void Read(Stream input)
         {
-            _unitValue = (FileWeightUnit)input.ReadByte();
+            _unitValue = (FileWeightUnit)BinaryFieldIO.ReadBytes(input, 1)[0];
         }
 
         /// <summary>

@@ -192,8 +192,8 @@ namespace Tormera.Devices.DataCollection.ADR.CommonHeader
             // Bit 7 of the offset byte stores the WIM algorithm, so only the low seven bits count
             // as the offset; for example 0x85 gives an offset of 5.
             get { return (byte) (_offset & 0x7f); }
-            // Setting the offset also clears bit 7, which resets WimAlgorithm to Positive.
-            set { _offset = (byte) (value & 0x7f); }
+            // Setting the offset keeps bit 7, so WimAlgorithm is unchanged.
+            set { _offset = (byte) ((_offset & 0x80) | (value & 0x7f)); }
         }
 
         /// <summary>

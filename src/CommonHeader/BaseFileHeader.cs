@@ -511,11 +511,14 @@ namespace Tormera.Devices.DataCollection.ADR.CommonHeader {
 				// more flag bytes still parse.
 				_infoFlags=new ExtensibleFlagField(15); //There are only 15 optional blocks.
 				_infoFlags.Read(input);
-				// Sized to UpperBound, so the top flag index has no slot and is never read.
-				_infoBlocks=new AdrLengthBlock[_infoFlags.UpperBound];
+				// One slot per flag index, UpperBound included.
+				_infoBlocks=new AdrLengthBlock[_infoFlags.UpperBound+1];
 
+				// Set before the loop, so an optional block that fails to read leaves the header
+				// invalid.
+				_valid = true;
 				//Now, read all of the remaining stuff in.
-				for (int blockbit=0;blockbit<_infoFlags.UpperBound;blockbit++) {
+				for (int blockbit=0;blockbit<=_infoFlags.UpperBound;blockbit++) {
 					OptionalBaseFileData blocktype=(OptionalBaseFileData) blockbit;
 					try {
 						if (OptionalDataPresent(blocktype)) {
@@ -523,13 +526,12 @@ namespace Tormera.Devices.DataCollection.ADR.CommonHeader {
 						}
 					} catch (IOException) {
 						// if it's an IO exception, the file may be ok, but we don't handle the
-						// current optional stream correctly.
+						// current optional stream correctly. Its flag is cleared, as its slot
+						// stays empty.
 						_valid=false;
+						_infoFlags[blockbit]=false;
 					}
 				}
-				// Set after the loop, so this overrides the false set when an optional block
-				// failed to read.
-				_valid = true;
 			} else {
 				throw new FatalFileReaderException("File header appears to be corrupt.");
 			}

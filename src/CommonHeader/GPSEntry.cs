@@ -17,6 +17,8 @@ namespace Tormera.Devices.DataCollection.ADR.CommonHeader
     {
         private GPSFlagField mFlags;
 
+        private AdrLengthBlock mExtensionBlock;
+
         /// <summary>
         /// Indexed by the GPSType value, so ToString only handles entry types 0 to 2.
         /// </summary>
@@ -165,11 +167,11 @@ namespace Tormera.Devices.DataCollection.ADR.CommonHeader
                 // 345 milliseconds.
                 ReadingTaken = new TimeSpan(0, Hours, Minutes, Milliseconds / 1000, Milliseconds % 1000);
             }
-            // When any flag in an extension group is set, a length block follows and is read only
-            // to skip its bytes; Write never emits it.
+            // When any flag in an extension group is set, a length block follows; it is kept as
+            // read, and Write emits it again.
             if (mFlags.Count(7) > 0)
             {
-                AdrLengthBlock adrLengthBlock = new AdrLengthBlock(iStream);
+                mExtensionBlock = new AdrLengthBlock(iStream);
             }
             LongitudeHemisphere = GPSHemisphere.East;
             if (mFlags[GPSInfoFlags.GPSInfoWesternHemisphere])
@@ -220,6 +222,8 @@ namespace Tormera.Devices.DataCollection.ADR.CommonHeader
                 wordField.Value = ReadingTaken.Seconds * 1000 + ReadingTaken.Milliseconds;
                 wordField.Write(oStream);
             }
+            if (mFlags.Count(7) > 0)
+                mExtensionBlock.Write(oStream);
             return true;
         }
 

@@ -31,7 +31,7 @@ namespace Tormera.Devices.DataCollection.ADR.Loaders
             // Checked before the file is opened, so a null callback never reads the file.
             if (callback == null) throw new ArgumentNullException("callback", "Callback function cannot be null.");
 
-            // The callback runs only after a read with no reader exception; its result is
+            // The callback runs after a read with no fatal reader exception; its result is
             // returned.
             if (TryLoadFile(filename, out PvrDataFile file))
             {
@@ -70,8 +70,9 @@ namespace Tormera.Devices.DataCollection.ADR.Loaders
                 }
                 catch (FileReaderException)
                 {
-                    // A recoverable read problem is logged as a warning, but the method still
-                    // returns false, so Load skips the callback.
+                    // A recoverable read problem is logged as a warning, and the vehicles read
+                    // before it are handed on.
+                    parsedResult = true;
                     _logger.WarnFormat("While file {0} appears to be PVR data, a problem was encountered reading it. Only valid vehicle records will be available.", file.OriginalFileName);
                 }
             }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace Tormera.Devices.DataCollection.ADR.PVR
 {
@@ -13,7 +14,7 @@ namespace Tormera.Devices.DataCollection.ADR.PVR
         public string DisplayValue
         {
             // Shown to six decimal places. A zero denominator throws when this value is read.
-            get { return String.Format("{0:F6}", (decimal)Numerator / (decimal)Denominator); }
+            get { return String.Format(CultureInfo.InvariantCulture, "{0:F6}", (decimal)Numerator / (decimal)Denominator); }
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -95,8 +96,8 @@ namespace Tormera.Devices.DataCollection.ADR.PVR
             // and values line up column by column.
             activeFields = new VehicleFieldWriter[]
                 {
-                    new VehicleFieldWriter(PvrVehicleDetailFlags.ArrivalDate, () => "DD/MM/YY", (Vehicle v) => v.TimeStamp.ToString("dd/MM/yy")),
-                    new VehicleFieldWriter(PvrVehicleDetailFlags.ArrivalTime, () => "HH:MM:SS", (Vehicle v) => v.TimeStamp.ToString("HH:mm:ss")),
+                    new VehicleFieldWriter(PvrVehicleDetailFlags.ArrivalDate, () => "DD/MM/YY", (Vehicle v) => v.TimeStamp.ToString("dd/MM/yy", CultureInfo.InvariantCulture)),
+                    new VehicleFieldWriter(PvrVehicleDetailFlags.ArrivalTime, () => "HH:MM:SS", (Vehicle v) => v.TimeStamp.ToString("HH:mm:ss", CultureInfo.InvariantCulture)),
                     new VehicleFieldWriter(PvrVehicleDetailFlags.Flow, () => "ARR", (Vehicle v) => string.Format("{0: 0}{1}", v.Lane + 1, (v.Forward ? "+" : "-"))),
                     new VehicleFieldWriter(PvrVehicleDetailFlags.Status, () => "STAT", (Vehicle v) => v.StatusAsHex),
                     new VehicleFieldWriter(PvrVehicleDetailFlags.VehicleNumber, () => "VEHNO", (Vehicle v) => v.Number.AsSimpleFieldOfWidth(5)),

@@ -53,8 +53,8 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
 			get
 			{
 				// The single-byte form only carries ids 0–30. ToString calls this property, so it
-				// throws for ids above 31.
-				if (Id > 31)
+				// throws for ids above 30.
+				if (Id > 30)
 				{
 					throw new InvalidDataException("The object ID is of an unsupported type.");
 				}

@@ -118,13 +118,11 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
 
 		private long InternalRead( Stream input, long maximumLength )
 		{
-			// The block is always sized to maximumLength, and that length is what gets reported.
-			// If Stream.Read returns fewer bytes, the unread tail stays zero.
-			_data = new byte[ maximumLength ];
+			// Up to maximumLength bytes are read, fewer where the stream ends first; the block
+			// holds and reports the bytes read.
+			_data = BinaryFieldIO.ReadUpTo( input, Convert.ToInt32( maximumLength ) );
 
-			input.Read( _data, 0, _data.Length );
-
-			return maximumLength;
+			return _data.Length;
 		}
 
 		/// <summary>

@@ -118,7 +118,8 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
         public long Read(System.IO.Stream input, long maximumLength)
         {
             // A count above four is accepted: the extra words are read and discarded so that the
-            // stream stays aligned. Dimensions beyond the count keep their previous values.
+            // stream stays aligned. Dimensions beyond the count are cleared to null.
+            axleToAxleSpacing = loopToLoopSpacing = loopLength = axleToLoopSpacing = null;
             int numberOfEntries = input.ReadByte();
             int bytesRead = 1;
             var reader = new WORDField(false, "Temp");
@@ -181,6 +182,7 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
             // Same layout as the stream overload. Each word is taken by skipping from the start of
             // the sequence, so bytesRead gives the offset; for example, the third word starts at 1
             // + 2 + 2 = 5.
+            axleToAxleSpacing = loopToLoopSpacing = loopLength = axleToLoopSpacing = null;
             int numberOfEntries = inputData.First();
             int bytesRead = 1;
             var reader = new WORDField(false, "Temp");

@@ -101,7 +101,7 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
                 // Convert.ToByte.
                 if (parameter > 255)
                 {
-                    throw new ArgumentOutOfRangeException(string.Format("The value associated with the attribute {0} must be less than or equal to 255.", attributeName), "element");
+                    throw new ArgumentOutOfRangeException("element", string.Format("The value associated with the attribute {0} must be less than or equal to 255.", attributeName));
                 }
                 data[i] = Convert.ToByte(parameter);
             }

@@ -131,8 +131,8 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
             _data = nodeBytes.Take(5).ToArray();
             try
             {
-                // The raw byte is cast without mapping 0xFF to -1, unlike the stream overload.
-                _nodeData = GetNodeSettings((ClassTreeNodeType)_data[0]);
+                // 0xFF maps to -1, as in the stream overload.
+                _nodeData = GetNodeSettings((ClassTreeNodeType)(_data[0] == 255 ? -1 : _data[0]));
             }
             catch (Exception ex)
             {

@@ -50,10 +50,10 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
             {
                 // The bin count is the product of the limit counts of the headings present. For
                 // example, 4 channels × 15 classes × 15 speeds gives 900, within 4096.
-                int bins = 0;
+                int bins = 1;
                 if (ContainsKey(1))
                 {
-                    bins = this[1].Limits.Length;
+                    bins *= this[1].Limits.Length;
                 }
                 if (ContainsKey(2))
                 {

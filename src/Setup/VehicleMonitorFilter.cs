@@ -5,6 +5,7 @@ using System.Linq;
 using System.Xml;
 using log4net;
 using Tormera.Common;
+using Tormera.Data.Binary;
 
 namespace Tormera.Devices.DataCollection.ADR.Setup
 {
@@ -353,12 +354,11 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
 		public long Read(Stream input, long maximumLength)
 		{
 			// Convert.ToInt32 throws OverflowException when maximumLength exceeds int.MaxValue.
-			// The requested length is returned as the count consumed.
+			// Fewer bytes are read where the stream ends first; the count read is returned.
 			var length = Convert.ToInt32(maximumLength);
-			var data = new byte[length];
-			input.Read(data, 0, length);
+			var data = BinaryFieldIO.ReadUpTo(input, length);
 			Read(data, data.Length);
-			return length;
+			return data.Length;
 		}
 
 		/// <summary>

@@ -47,8 +47,8 @@ namespace Tormera.Common.Converters
 			if (value == null)
 				return new string(' ', width);
 
-			var converted = (decimal)Convert(value, typeof(decimal), parameter, CultureInfo.CurrentCulture);
-			string text = converted.ToString("0.#", CultureInfo.CurrentCulture);
+			var converted = (decimal)Convert(value, typeof(decimal), parameter, CultureInfo.InvariantCulture);
+			string text = converted.ToString("0.#", CultureInfo.InvariantCulture);
 			return text.Length <= width
 				? text.PadLeft(width)
 				: ((int?)Math.Round(converted, MidpointRounding.AwayFromZero)).AsSimpleFieldOfWidth(width);

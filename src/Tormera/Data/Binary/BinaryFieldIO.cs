@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -22,6 +23,19 @@ namespace Tormera.Data.Binary
                 if (n <= 0) throw new EndOfStreamException();
                 read += n;
             }
+            return buffer;
+        }
+
+        /// <summary>
+        /// Reads up to <paramref name="maximumLength"/> bytes, fewer only when the stream ends first.
+        /// </summary>
+        public static byte[] ReadUpTo(Stream input, int maximumLength)
+        {
+            var buffer = new byte[maximumLength];
+            int read = 0, n;
+            while (read < maximumLength && (n = input.Read(buffer, read, maximumLength - read)) > 0)
+                read += n;
+            Array.Resize(ref buffer, read);
             return buffer;
         }
 

@@ -350,7 +350,8 @@ namespace Tormera.Devices.DataCollection.ADR6000
 				template.ErrorListener = new LoggingErrorListener();
 
 				// Rendering happens here, so template errors reach the listener set above. If
-				// anything in this block throws, DeviceConfiguration keeps its previous value.
+				// anything in this block throws, DeviceConfiguration keeps its previous value and
+				// false is returned.
 				DeviceConfiguration = template.ToString();
 
 			} catch (Exception e) {
@@ -359,6 +360,7 @@ namespace Tormera.Devices.DataCollection.ADR6000
 				// that we can review the stack trace.
 				_logger.Error("Exception caught while generating ADR 6000 device configuration from ADR style setup file.", e);
 				ExceptionHandler.SubmitExceptionToFogBugz(e, true);
+				return false;
 			}
 
 			return true;
@@ -413,8 +415,13 @@ namespace Tormera.Devices.DataCollection.ADR6000
 			template.Write(fileStream);
 			fileStream.Close();
 
-			// Generate the main.cnf text, write the cnf to the main.cnf file
-			GenerateCfgFromStp();
+			// Generate the main.cnf text, write the cnf to the main.cnf file; no package is written
+			// when generation fails.
+			if (!GenerateCfgFromStp())
+			{
+				Directory.Delete(tempFolder, true);
+				return false;
+			}
 			// DeviceConfiguration was just regenerated from the current setup. Characters outside
 			// ASCII are written as '?'.
 			fileStream = new FileStream(Path.Combine(tempFolder, "main.cnf"), FileMode.Create, FileAccess.Write);
@@ -559,11 +566,13 @@ namespace Tormera.Devices.DataCollection.ADR6000
 
 						// Extract the ADR setup file (main.stp) and re-create the study configuration
 						var file = new ADRSetupFile();
-						var setupFileReader = new FileStream(Path.Combine(tempFolder, "main.stp"), FileMode.Open, FileAccess.Read);
-						file.Read(setupFileReader, setupFileReader.Length);
+						using (var setupFileReader = new FileStream(Path.Combine(tempFolder, "main.stp"), FileMode.Open, FileAccess.Read))
+							file.Read(setupFileReader, setupFileReader.Length);
+						// Hooked as the StudyConfiguration setter does, without raising Changed.
+						DetachConfigurationEventHandlers();
 						_studyConfiguration = file;
+						AttachConfigurationEventHandlers();
 
-						setupFileReader.Close();
 						readSuccessful = true;
 					}
 				}
