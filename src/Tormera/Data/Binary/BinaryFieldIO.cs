@@ -15,14 +15,8 @@ namespace Tormera.Data.Binary
         /// </summary>
         public static byte[] ReadBytes(Stream input, int count)
         {
-            var buffer = new byte[count];
-            int read = 0;
-            while (read < count)
-            {
-                int n = input.Read(buffer, read, count - read);
-                if (n <= 0) throw new EndOfStreamException();
-                read += n;
-            }
+            var buffer = ReadUpTo(input, count);
+            if (buffer.Length < count) throw new EndOfStreamException();
             return buffer;
         }
 
