@@ -409,10 +409,10 @@ namespace Tormera.Devices.DataCollection.ADR6000
 			// Create the main.stp file and write the configuration to it
 			var fileStream = new FileStream(Path.Combine(tempFolder, "main.stp"), FileMode.Create, FileAccess.Write);
 			// The cast requires the study configuration to be the concrete ADRSetupFile.
-			var template = (ADRSetupFile)_studyConfiguration;
+			var setupFile = (ADRSetupFile)_studyConfiguration;
 			// Stamps the creating assembly's version into the setup before it is written.
-			template.SetupDetails.FileCreator = Assembly.GetExecutingAssembly().GetInformationalVersionStringAssumingGitVersion();
-			template.Write(fileStream);
+			setupFile.SetupDetails.FileCreator = Assembly.GetExecutingAssembly().GetInformationalVersionStringAssumingGitVersion();
+			setupFile.Write(fileStream);
 			fileStream.Close();
 
 			// Generate the main.cnf text, write the cnf to the main.cnf file; no package is written
@@ -745,10 +745,10 @@ namespace Tormera.Devices.DataCollection.ADR6000
 
 			// The setup element is appended only when the study configuration supports XML
 			// conversion.
-			var createXmlElementFromDocument = StudyConfiguration as IXmlConvertible;
-			if(createXmlElementFromDocument != null)
+			var xmlStudyConfiguration = StudyConfiguration as IXmlConvertible;
+			if(xmlStudyConfiguration != null)
 			{
-				child = createXmlElementFromDocument.ToXmlElement(document);
+				child = xmlStudyConfiguration.ToXmlElement(document);
 				element.AppendChild(child);
 			}
 
