@@ -1,12 +1,12 @@
 using System.IO;
-using Model = Tormera.Devices.DataCollection.ADR.GenericHeaders.RatioAndTimeoutBlock;
+using Tormera.Devices.DataCollection.ADR.GenericHeaders;
 
 namespace Tormera.Devices.DataCollection.ADR.PVR
 {
     /// <summary>
     /// Uses the generic block reader, with the block title encoding replaced by the PVR one.
     /// </summary>
-    public class PvrRatioAndTimeoutBlock : Model
+    public class PvrRatioAndTimeoutBlock : RatioAndTimeoutBlock
     {
         public PvrRatioAndTimeoutBlock(Stream input)
             : base(input)

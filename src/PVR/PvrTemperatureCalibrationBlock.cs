@@ -1,9 +1,8 @@
 using System.IO;
-using Model = Tormera.Devices.DataCollection.ADR.PVR.PvrTemperatureCalibrationFactor;
 
 namespace Tormera.Devices.DataCollection.ADR.PVR
 {
-    public class PvrTemperatureCalibrationBlock : PvrCalibrationBlock<Model>
+    public class PvrTemperatureCalibrationBlock : PvrCalibrationBlock<PvrTemperatureCalibrationFactor>
     {
         public PvrTemperatureCalibrationBlock(Stream input)
             : base(input)
@@ -15,9 +14,9 @@ namespace Tormera.Devices.DataCollection.ADR.PVR
         /// <summary>
         /// Called by the base block to build each table entry as a temperature factor.
         /// </summary>
-        protected override Model CreateCalibrationFactor(Stream input)
+        protected override PvrTemperatureCalibrationFactor CreateCalibrationFactor(Stream input)
         {
-            return new Model(input);
+            return new PvrTemperatureCalibrationFactor(input);
         }
         #endregion
     }

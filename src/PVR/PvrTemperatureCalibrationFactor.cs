@@ -1,9 +1,8 @@
 using System.IO;
-using Model = Tormera.Devices.DataCollection.ADR.PVR.PvrCalibrationFactor;
 
 namespace Tormera.Devices.DataCollection.ADR.PVR
 {
-    public class PvrTemperatureCalibrationFactor : Model
+    public class PvrTemperatureCalibrationFactor : PvrCalibrationFactor
     {
         public PvrTemperatureCalibrationFactor(Stream input)
             : base(input)
