@@ -68,8 +68,7 @@ namespace Tormera.Devices.DataCollection.ADR.Operations
                 }
             }                        
 
-            var output = onProcessingComplete(context);
-            return output;
+            return onProcessingComplete(context);
         }
 
         public int MainInterval { get; set; }

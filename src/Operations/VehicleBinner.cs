@@ -117,13 +117,11 @@ namespace Tormera.Devices.DataCollection.ADR.Operations
         private BinnedDataInterval GetBinnedInterval(IntervalDetails intervalDetails, int numberOfArrays)
         {
             // Sized to all bins per interval, not just the array count.
-            var binIntervalData = new BinnedDataInterval(numberOfArrays)
+            return new BinnedDataInterval(numberOfArrays)
             {
                 FullStartTime = intervalDetails.Start,
                 FullEndTime = intervalDetails.End
             };
-
-            return binIntervalData;
         }
 
         public BinnedStudy Study { get; set; }

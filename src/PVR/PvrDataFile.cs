@@ -99,8 +99,7 @@ namespace Tormera.Devices.DataCollection.ADR.PVR
 
         public bool PerformValidation(ValidationFailureHandler failureHandler, IContext validationContext)
         {
-            bool result = base.PerformValidation(failureHandler, validationContext);
-            return result;
+            return base.PerformValidation(failureHandler, validationContext);
         }
 
         /// <summary>
