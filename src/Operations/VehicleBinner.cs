@@ -114,10 +114,10 @@ namespace Tormera.Devices.DataCollection.ADR.Operations
             return workingStudy;
         }
 
-        private BinnedDataInterval GetBinnedInterval(IntervalDetails intervalDetails, int numberOfArrays)
+        private BinnedDataInterval GetBinnedInterval(IntervalDetails intervalDetails, int numberOfBins)
         {
             // Sized to all bins per interval, not just the array count.
-            return new BinnedDataInterval(numberOfArrays)
+            return new BinnedDataInterval(numberOfBins)
             {
                 FullStartTime = intervalDetails.Start,
                 FullEndTime = intervalDetails.End

@@ -81,10 +81,10 @@ namespace Tormera.Devices.DataCollection.ADR.PVR
         {
             List<CalibrationFactor> factors = new List<CalibrationFactor>();
 
-            var blockLength = new BinaryData.BYTEField();
-            blockLength.Read(input.BaseStream);
+            var factorCount = new BinaryData.BYTEField();
+            factorCount.Read(input.BaseStream);
 
-            for (int idx = 0; idx < blockLength.Val; idx++)
+            for (int idx = 0; idx < factorCount.Val; idx++)
             {
                 var factor = new CalibrationFactor();
 

@@ -72,17 +72,17 @@ namespace Tormera.Devices.DataCollection.ADR.PVR
 
                 // Records apparently carry no year, so the reader is seeded with the recording's
                 // start year.
-                var options = new AdrPvrStreamReader(Started.Year);
+                var reader = new AdrPvrStreamReader(Started.Year);
                 // Firmware in this version range is read with strict processing turned off.
                 if (FirmwareVersionNumeric > 1000 && FirmwareVersionNumeric < 4898)
-                    options.StrictProcessing = false;
+                    reader.StrictProcessing = false;
 
-                var item = options.Read(input);
+                var item = reader.Read(input);
                 // A null item ends the record list.
                 while (item != null)
                 {
                     Vehicles.Add(item);
-                    item = options.Read(input);
+                    item = reader.Read(input);
                 }
             }
             catch (FileReaderException)
