@@ -97,25 +97,25 @@ namespace Tormera.Devices.DataCollection.ADR.CommonHeader
         private void ReadInfo1(Stream iStream)
         {
             // Debounce is reset to a fresh field before the flags are checked, so its value is
-            // left at the default when flag 0 is clear.
+            // left at the default when the Debounce flag is clear.
             _debounce = new WORDField();
 
             // Fields appear in flag order, with debounce a WORD and the rest single bytes.
-            if(_infoFlags[0])
+            if(_infoFlags[(int)ADRSensorFlag.Debounce])
             {
                 _debounce.Read(iStream);
             }
 
-            if(_infoFlags[1])
+            if(_infoFlags[(int)ADRSensorFlag.Sensitivity])
             {
                 _sensitivity = (byte) iStream.ReadByte();
             }
 
-            if(_infoFlags[2])
+            if(_infoFlags[(int)ADRSensorFlag.Hysteresis])
             {
                 _hysteresis = (byte) iStream.ReadByte();
             }
-            if(_infoFlags[3])
+            if(_infoFlags[(int)ADRSensorFlag.Offset])
             {
                 _offset = (byte) iStream.ReadByte();
             }

@@ -85,7 +85,7 @@ namespace Tormera.Devices.DataCollection.ADR.CommonHeader
         public AdrEnhancedArrayEntry()
         {
             ArrayNumber = 0;
-            ArrayType = (ADRSensorArrayType) 0;
+            ArrayType = ADRSensorArrayType.NotConfigured;
             // Default flags sized for seven info items, matching the seven sections
             // AdrEnhancedArrayInfo1 can read.
             _infoFlags = new ExtensibleFlagField(7);

@@ -52,39 +52,39 @@ namespace Tormera.Devices.DataCollection.ADR.CommonHeader
             base.Read(input);
             var memoryStream = new MemoryStream(Data);
 
-            if (_infoFlags[0])
+            if (_infoFlags[(int) ExtendedArrayInfoFlags.SensorIDs])
             {
                 _sensorIDs = new ArraySensorIDBlock(memoryStream);
             }
 
-            if (_infoFlags[1])
+            if (_infoFlags[(int) ExtendedArrayInfoFlags.ArraySpacings])
             {
                 _sensorSpaces = new ArraySensorSpaceBlock(memoryStream);
             }
 
-            if (_infoFlags[2])
+            if (_infoFlags[(int) ExtendedArrayInfoFlags.MaxInterAxleSpace])
             {
                 _maxInterAxleSpace = new WORDField();
                 _maxInterAxleSpace.Read(memoryStream);
             }
 
-            if (_infoFlags[3])
+            if (_infoFlags[(int) ExtendedArrayInfoFlags.MaxVehicleLength])
             {
                 _maxVehicleLength = new WORDField();
                 _maxVehicleLength.Read(memoryStream);
             }
 
-            if (_infoFlags[4])
+            if (_infoFlags[(int) ExtendedArrayInfoFlags.AxleCountInfo])
             {
                 _axleCount = new ADRAxleCountBlock(memoryStream);
             }
 
-            if (_infoFlags[5])
+            if (_infoFlags[(int) ExtendedArrayInfoFlags.AxleGroupInfo])
             {
                 _axleGroup = new ADRAxleGroupBlock(memoryStream);
             }
 
-            if (_infoFlags[6])
+            if (_infoFlags[(int) ExtendedArrayInfoFlags.AutocalInfo])
             {
                 _autocal = new AdrAutocalBlock(memoryStream);
             }

@@ -464,7 +464,7 @@ namespace Tormera.Devices.DataCollection.ADR.CommonHeader {
 			// labelled as unknown.
 			for (int i=0;i<=_infoFlags.UpperBound;i++) {
 				if (_infoFlags[i]) {
-					if (i > 14) {
+					if (i > (int)OptionalBaseFileData.ViolationLimits) {
 						stringout.WriteLine("{0} {1}",BaseFileHeaderText.UnknownBlockID,i);
 					}
 					stringout.Write(_infoBlocks[i]);
