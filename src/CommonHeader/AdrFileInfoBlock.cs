@@ -62,7 +62,7 @@ namespace Tormera.Devices.DataCollection.ADR.CommonHeader {
 		public override bool Write(Stream output) {
 			// Only the low four bits of the type survive the byte cast; a type value of 16 or more
 			// loses its high bits.
-			byte hum=(byte)((byte)(int)_fileType<<4);
+			byte hum=(byte)((byte)_fileType<<4);
 			// Header levels above 15 are masked, so 17 is written as 1.
 			byte a=(byte) (_headerLevel&0xf);
 

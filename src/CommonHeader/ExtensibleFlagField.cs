@@ -70,9 +70,9 @@ namespace Tormera.Devices.DataCollection.ADR.CommonHeader {
 					throw new ArgumentOutOfRangeException("index",string.Format("Index exceeds maximum value of {0} for this flag field.",UpperBound));
 
 				if (value) {
-					_bRawFlags[byteIndex]=(byte)(_bRawFlags[byteIndex]|(1*(1<<bitIndex)));
+					_bRawFlags[byteIndex]=(byte)(_bRawFlags[byteIndex]|(1<<bitIndex));
 				} else {
-					_bRawFlags[byteIndex]=(byte)(_bRawFlags[byteIndex]&(~(1*(1<<bitIndex))));
+					_bRawFlags[byteIndex]=(byte)(_bRawFlags[byteIndex]&(~(1<<bitIndex)));
 				}
 			}
 		}
@@ -149,7 +149,7 @@ namespace Tormera.Devices.DataCollection.ADR.CommonHeader {
 
 			_bRawFlags[i++] = (byte) b; //Catchthelastone.
 			// Two bytes read give index 13, the highest flag those bytes can hold.
-			int index=(int)((i*7)-1);
+			int index=(i*7)-1;
 			if(UpperBound < index) {
 				UpperBound=index;
 			}

@@ -155,9 +155,9 @@ namespace Tormera.Devices.DataCollection.ADR.CommonHeader
             DegreesLatitude = iStream.ReadByte();
             // Minutes are stored as ten-thousandths, limited to 599999; for example 305000 reads
             // as 30.5 minutes.
-            MinutesLatitude = new decimal(new DWORDField(0L, 599999L, false, iStream).Value) / new decimal(10000);
+            MinutesLatitude = new DWORDField(0L, 599999L, false, iStream).Value / 10000m;
             DegreesLongitude = iStream.ReadByte();
-            MinutesLongitude = new decimal(new DWORDField(0L, 599999L, false, iStream).Value) / new decimal(10000);
+            MinutesLongitude = new DWORDField(0L, 599999L, false, iStream).Value / 10000m;
             if (mFlags[GPSInfoFlags.GPSInfoUTCFix])
             {
                 var Hours = iStream.ReadByte();
@@ -208,10 +208,10 @@ namespace Tormera.Devices.DataCollection.ADR.CommonHeader
             }
             oStream.WriteByte((byte)DegreesLatitude);
             // Scales back to ten-thousandths, so 30.5 minutes is written as 305000.
-            dwordField.Value = (long)(uint)(MinutesLatitude * 10000);
+            dwordField.Value = (uint)(MinutesLatitude * 10000);
             dwordField.Write(oStream);
             oStream.WriteByte((byte)DegreesLongitude);
-            dwordField.Value = (long)(uint)(MinutesLongitude * 10000);
+            dwordField.Value = (uint)(MinutesLongitude * 10000);
             dwordField.Write(oStream);
             if (mFlags[GPSInfoFlags.GPSInfoUTCFix])
             {
