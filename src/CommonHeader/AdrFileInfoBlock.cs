@@ -62,23 +62,23 @@ namespace Tormera.Devices.DataCollection.ADR.CommonHeader {
 		public override bool Write(Stream output) {
 			// Only the low four bits of the type survive the byte cast; a type value of 16 or more
 			// loses its high bits.
-			byte hum=(byte)((byte)_fileType<<4);
+			byte typeBits=(byte)((byte)_fileType<<4);
 			// Header levels above 15 are masked, so 17 is written as 1.
-			byte a=(byte) (_headerLevel&0xf);
+			byte levelBits=(byte) (_headerLevel&0xf);
 
 			// The nibbles do not overlap, so adding them is the same as ORing them.
-			Data[0]=(byte)(hum+a);
+			Data[0]=(byte)(typeBits+levelBits);
 			base.Write(output);
 			return true;
 		}
 
 		public override string ToString() {
-			StringWriter myw=new StringWriter();
-			myw.WriteLine("{0},",AdrInfoFileText.FieldTitle);
+			StringWriter writer=new StringWriter();
+			writer.WriteLine("{0},",AdrInfoFileText.FieldTitle);
 			// Descriptions are offset by one from the type value, so type 0 maps to "PVR" and
 			// "Other" sits at index 0 before it.
-			myw.WriteLine("{0}: {1} {2}: {3}",AdrInfoFileText.FileTypeAttributeText,DatFileTypeDescs[(int)(_fileType+1)],AdrInfoFileText.HeaderLevelAttributeText,_headerLevel);
-			return myw.ToString();
+			writer.WriteLine("{0}: {1} {2}: {3}",AdrInfoFileText.FileTypeAttributeText,DatFileTypeDescs[(int)(_fileType+1)],AdrInfoFileText.HeaderLevelAttributeText,_headerLevel);
+			return writer.ToString();
 		}
 
 		/// <summary>

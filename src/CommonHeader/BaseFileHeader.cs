@@ -311,21 +311,21 @@ namespace Tormera.Devices.DataCollection.ADR.CommonHeader {
         /// <param name="block">The block.</param>
         /// <exception cref="ArgumentException">UnsupportedOptionalBlock</exception>
 		private void AddOrUpdateOptionalDataBlock(AdrLengthBlock block) {
-			int v=-1;
+			int index=-1;
 			if (block == null) return;
 			// Only the enhanced and basic array blocks can be set this way; any other type throws.
 			if (block is AdrEnhancedArrayBlock) {
-				v=(int) OptionalBaseFileData.EnhancedArrayInfo;
+				index=(int) OptionalBaseFileData.EnhancedArrayInfo;
 			}
             if (block is ADRSensorArrayBlock) {
-                v = (int)OptionalBaseFileData.SensorArrayInfo;
+                index = (int)OptionalBaseFileData.SensorArrayInfo;
 			}
 
-            if (v < 0) {
+            if (index < 0) {
 				throw new ArgumentException(BaseFileHeaderText.UnsupportedOptionalBlock);
 			}
-			_infoFlags[v]=true;
-			_infoBlocks[v]=block;
+			_infoFlags[index]=true;
+			_infoBlocks[index]=block;
 		}
 
         /// <summary>

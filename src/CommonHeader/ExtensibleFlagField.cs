@@ -91,7 +91,7 @@ namespace Tormera.Devices.DataCollection.ADR.CommonHeader {
 		/// <param name="to">To (inclusive).</param>
 		/// <returns></returns>
 		public int Count(int from,int to) {
-			int a=0;
+			int count=0;
 
 			if(from < 0) {
 				from=0;
@@ -102,11 +102,11 @@ namespace Tormera.Devices.DataCollection.ADR.CommonHeader {
 			}
 			for (int i=from;i<=to;i++) {
 				if (this[i]) {
-					a++;
+					count++;
 				}
 			}
 
-			return (a);
+			return (count);
 		}
 
 

@@ -65,8 +65,8 @@ namespace Tormera.Devices.DataCollection.ADR.CommonHeader
             stringWriter.WriteLine(resourceManager.GetString("GPSBlockHeaderTitle"));
             stringWriter.Write(resourceManager.GetString("GPSBlockRecordsFieldName"), Entries.Length);
             if (Entries.Length != 0) stringWriter.Write(", ");
-            foreach (GPSEntry entries in Entries)
-                stringWriter.WriteLine(entries);
+            foreach (GPSEntry entry in Entries)
+                stringWriter.WriteLine(entry);
             return stringWriter.ToString();
         }
     }
