@@ -121,11 +121,10 @@ namespace Tormera.Devices.DataCollection.ADR.CommonHeader
             stringWriter.WriteLine(Resources.GPSEntryLatitudeFieldFormat, DegreesLatitude, MinutesLatitude, LatString);
             var LngString = mFlags[GPSInfoFlags.GPSInfoWesternHemisphere] ? Resources.GPSEntryLngWest : Resources.GPSEntryLngEast;
             stringWriter.Write(Resources.GPSEntryLongitudeFieldFormat, DegreesLongitude.ToString("D3"), MinutesLongitude, LngString);
-            var GPSInfo = mFlags[GPSInfoFlags.GPSInfoUTCFix];
-            if (GPSInfo)
+            if (mFlags[GPSInfoFlags.GPSInfoUTCFix])
             {
                 stringWriter.WriteLine();
-                stringWriter.Write(Resources.GPSEntryFixTimeFieldFormat, new object[] { ReadingTaken.Hours, ReadingTaken.Minutes, ReadingTaken.Seconds, ReadingTaken.Milliseconds});
+                stringWriter.Write(Resources.GPSEntryFixTimeFieldFormat, ReadingTaken.Hours, ReadingTaken.Minutes, ReadingTaken.Seconds, ReadingTaken.Milliseconds);
             }
             return stringWriter.ToString();
         }
@@ -149,8 +148,7 @@ namespace Tormera.Devices.DataCollection.ADR.CommonHeader
             }
             if (mFlags[GPSInfoFlags.GPSInfoType])
                 EntryType = (GPSType)iStream.ReadByte();
-            var GPSDataTime = mFlags[GPSInfoFlags.GPSInfoGPSDateTime];
-            if (GPSDataTime)
+            if (mFlags[GPSInfoFlags.GPSInfoGPSDateTime])
                 LocalReadingTaken = new AdrRtc(iStream).Date;
             DegreesLatitude = iStream.ReadByte();
             // Minutes are stored as ten-thousandths, limited to 599999; for example 305000 reads
@@ -203,8 +201,7 @@ namespace Tormera.Devices.DataCollection.ADR.CommonHeader
                 oStream.WriteByte((byte)EntryType);
             if (mFlags[GPSInfoFlags.GPSInfoGPSDateTime])
             {
-                var AdrRtc = new AdrRtc() { Date = LocalReadingTaken };
-                AdrRtc.Write(oStream);
+                new AdrRtc() { Date = LocalReadingTaken }.Write(oStream);
             }
             oStream.WriteByte((byte)DegreesLatitude);
             // Scales back to ten-thousandths, so 30.5 minutes is written as 305000.
