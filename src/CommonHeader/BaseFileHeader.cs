@@ -31,23 +31,23 @@ namespace Tormera.Devices.DataCollection.ADR.CommonHeader {
 		/// </summary>
 		private const int CurrentVersion=MaximumSupportedVersion;	// we write the most advanced supported version.
 
-		//Lengthconstants.
+		// Length constants.
 		private const int SerialLength=8;
 		internal const int SiteLength=12;
 		internal const int StationLength=12;
 
-		//Instancedata.
+		// Instance data.
 		private int _version;
 		private bool _valid = false;
 		private AdrRtc _start;
 		private AdrRtc _end;
 		private BYTEHexString _serial;
-		private int _majorRev; //majorrevisionoffirmware.
-		private int _minorRev; //minorrevisionofFirmware.
+		private int _majorRev; // major revision of firmware.
+		private int _minorRev; // minor revision of firmware.
 		private StringField _stationId;
 		private StringField _siteId;
 		private WORDField _commId;
-		private BYTEField _numArrays; //NumberofArrays.
+		private BYTEField _numArrays; // Number of arrays.
 		private ExtensibleFlagField _infoFlags;
 		private AdrLengthBlock[] _infoBlocks;
 
@@ -135,7 +135,7 @@ namespace Tormera.Devices.DataCollection.ADR.CommonHeader {
 				ValidateParameter.IsNotNull(() => value, BaseFileHeaderText.FirmwareVersionNullNotAllowed);
 
 
-				//breakuptakingintoaccount".".
+				// break up taking into account ".".
 				int dotpos=value.IndexOf(".",0,StringComparison.Ordinal);
 				// Parsed as hex, as the getter prints it, so "2.10" is shown back as "2.10".
 				_majorRev=int.Parse(value.Substring(0,dotpos),NumberStyles.HexNumber,CultureInfo.CurrentUICulture);

@@ -147,7 +147,7 @@ namespace Tormera.Devices.DataCollection.ADR.CommonHeader {
 				_numBytesRead++;
 			}
 
-			_bRawFlags[i++] = (byte) b; //Catchthelastone.
+			_bRawFlags[i++] = (byte) b; // Catch the last one.
 			// Two bytes read give index 13, the highest flag those bytes can hold.
 			int index=(i*7)-1;
 			if(UpperBound < index) {
