@@ -52,7 +52,7 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
                 if (value.HasValue)
                 {
                     // Uses the same limit of 64 as MaximumNumberOfClasses.
-                    this[ClassTreeSettingsIdentifier.DefaultUnclassifiedVehicle] = new SetupObjectNumericValue(64)
+                    this[ClassTreeSettingsIdentifier.DefaultUnclassifiedVehicle] = new SetupObjectNumericValue(MaximumNumberOfClasses)
                     {
                         Value = value.Value
                     };
