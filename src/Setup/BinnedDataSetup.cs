@@ -58,15 +58,14 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
         {
             get
             {
-                long? intervalValue = _intervalReader.GetValue(this, BinnedSetupDetail.MainInterval);
-                return (intervalValue.HasValue ? (int?)intervalValue.Value : (int?)null);
+                return (int?)_intervalReader.GetValue(this, BinnedSetupDetail.MainInterval);
             }
 
             set
             {
                 // Widened to long for the interval block. The getter narrows it back to int
                 // without a range check.
-                _intervalReader.SetValue(this, BinnedSetupDetail.MainInterval, (value.HasValue ? value.Value : (long?)null));
+                _intervalReader.SetValue(this, BinnedSetupDetail.MainInterval, value);
             }
         }
 
