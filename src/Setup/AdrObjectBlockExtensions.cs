@@ -63,10 +63,10 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
 				// The copy goes through the binary form. Destination gets only what source.Write
 				// emits, and Read must accept that many bytes in full.
 				source.Write( stream );
-				byte[] a = stream.ToArray();
+				byte[] data = stream.ToArray();
 				// Uses the IEnumerable<byte> overload of Read; any remainder it returns is
 				// discarded.
-				destination.Read( a, a.Length );
+				destination.Read( data, data.Length );
 			}
 		}
 
