@@ -84,14 +84,14 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
             UnbindChangedEventHandler();
             // Layout is a count word followed by that many limit words, all in network byte order,
             // matching what Write produces.
-            var v = new WORDField(true, "Temp");
-            v.Read(input);
-            _limits = new WORDField[v.Value];
+            var count = new WORDField(true, "Temp");
+            count.Read(input);
+            _limits = new WORDField[count.Value];
             for (int i = 0; i < _limits.Length; i++)
             {
-                var t = new WORDField(true, $"Entry {i}");
-                t.Read(input);
-                _limits[i] = t;
+                var limit = new WORDField(true, $"Entry {i}");
+                limit.Read(input);
+                _limits[i] = limit;
             }
             BindChangedEventHandler();
             return DataLength;
@@ -117,8 +117,8 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
 
         public bool Write(Stream output)
         {
-            var t = new WORDField(true, "Temp") { Value = _limits.Length };
-            t.Write(output);
+            var count = new WORDField(true, "Temp") { Value = _limits.Length };
+            count.Write(output);
             foreach (WORDField limit in _limits)
             {
                 // Forced here so the output matches Read however the field was created, for
@@ -136,23 +136,23 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
                 throw new InvalidOperationException(Resources.DataTooShort);
 
             UnbindChangedEventHandler();
-            var t = new WORDField(true, "Temp");
-            inputData = t.Read(inputData, maximumLength);
+            var count = new WORDField(true, "Temp");
+            inputData = count.Read(inputData, maximumLength);
             // maximumLength is tracked as the remaining byte budget from here on.
             maximumLength -= sizeof(short);
 
             // The declared count must fit both the budget and the data before allocating. A count
             // of 5 needs 10 more bytes.
-            if (maximumLength < sizeof(short) * t.Value || inputData.Count() < sizeof(short) * t.Value)
+            if (maximumLength < sizeof(short) * count.Value || inputData.Count() < sizeof(short) * count.Value)
                 throw new InvalidOperationException(Resources.DataTooShort);
 
-            _limits = new WORDField[t.Value];
+            _limits = new WORDField[count.Value];
             for (int i = 0; i < _limits.Length && maximumLength > 0; i++)
             {
-                var p = new WORDField(true, $"Entry {i}");
-                inputData = p.Read(inputData, maximumLength);
+                var limit = new WORDField(true, $"Entry {i}");
+                inputData = limit.Read(inputData, maximumLength);
                 maximumLength -= sizeof(short);
-                _limits[i] = p;
+                _limits[i] = limit;
             }
             BindChangedEventHandler();
             return inputData;
