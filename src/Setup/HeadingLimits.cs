@@ -168,7 +168,7 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
             // values.
             if (element.HasAttribute("Units"))
             {
-                GetUnitConverter(element.Attributes["Units"].InnerText);
+                SetUnitConverter(element.Attributes["Units"].InnerText);
             }
 
             UnbindChangedEventHandler();
@@ -194,7 +194,7 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
         /// successful parse replaces the converter. A name matching none of them, such as
         /// "Internal", leaves a NullUnitConverter.
         /// </summary>
-        private void GetUnitConverter(string text)
+        private void SetUnitConverter(string text)
         {
             IUnitConversion converter = null;
             try
