@@ -184,20 +184,20 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
 		/// <summary>
 		/// Renders a byte array in a hexadecimal string.
 		/// </summary>
-		/// <param name="p">The array to render.</param>
+		/// <param name="bytes">The array to render.</param>
 		/// <returns>A string</returns>
-		private string HexStr(byte[] p)
+		private string HexStr(byte[] bytes)
 		{
 			// Writes two uppercase characters per byte (55 + 10 gives 'A', 48 gives '0'), so 0x3C
 			// becomes "3C". This is the form FromXmlElement reads back.
-			char[] array = new char[p.Length * 2];
+			char[] array = new char[bytes.Length * 2];
 			int i = 0;
-			for ( int j = 0; j < p.Length; j++, i++ )
+			for ( int j = 0; j < bytes.Length; j++, i++ )
 			{
-				byte num = (byte)( p[j] >> 4 );
-				array[i] = (char)( ( num > 9 ) ? ( num + 55 ) : ( num + 48 ) );
-				num = (byte)( p[j] & 15 );
-				array[++i] = (char)( ( num > 9 ) ? ( num + 55 ) : ( num + 48 ) );
+				byte nibble = (byte)( bytes[j] >> 4 );
+				array[i] = (char)( ( nibble > 9 ) ? ( nibble + 55 ) : ( nibble + 48 ) );
+				nibble = (byte)( bytes[j] & 15 );
+				array[++i] = (char)( ( nibble > 9 ) ? ( nibble + 55 ) : ( nibble + 48 ) );
 			}
 			return new string( array );
 		}
