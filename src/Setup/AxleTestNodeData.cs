@@ -34,7 +34,7 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
         public int Count
         {
             // Values above 255 throw OverflowException in the setter.
-            get { return Convert.ToByte(Byte0); }
+            get { return Byte0; }
             set { Byte0 = Convert.ToByte(value); }
         }
 
