@@ -71,7 +71,6 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
 		public long Read( Stream input, long maximumLength )
 		{
 			int currentByte = input.ReadByte();
-			long result = 1;
 
 			// An empty stream throws here instead of reading -1 as a tag.
 			if ( currentByte == -1 )
@@ -95,7 +94,7 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
 			}
 
 			Id = newId;
-			return result;
+			return 1;
 		}
 
 		/// <summary>
