@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing.Design;
-using System.Globalization;
 using System.Linq;
 using Tormera.Data.Binary;
 using Tormera.Data.Settings;
@@ -323,9 +322,9 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
 
 			foreach ( int i in data )
 			{
-				// Enum.Parse of a decimal string also accepts undefined values, so unknown ids
-				// pass through in the middle group.
-				SetupFileBaseIdentifier id = (SetupFileBaseIdentifier) System.Enum.Parse( typeof( SetupFileBaseIdentifier ), i.ToString( CultureInfo.InvariantCulture ) );
+				// The cast also accepts undefined values, so unknown ids pass through in the
+				// middle group.
+				SetupFileBaseIdentifier id = (SetupFileBaseIdentifier) i;
 
 				switch (id)
 				{
