@@ -148,8 +148,8 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
 
         public object FromXmlElement(XmlElement element)
         {
-            var testAttribute = this.GetAttribute(element, "Test");
-            var nodeType = (ClassTreeNodeType)Enum.Parse(typeof(ClassTreeNodeType), testAttribute.CreateNavigator().Value);
+            var attribute = this.GetAttribute(element, "Test");
+            var nodeType = (ClassTreeNodeType)Enum.Parse(typeof(ClassTreeNodeType), attribute.CreateNavigator().Value);
             this._nodeData = GetNodeSettings(nodeType);
             if (nodeType != ClassTreeNodeType.NotUsed)
             {
@@ -159,16 +159,16 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
             {
                 this._data[0] = 0xff;
             }
-            testAttribute = this.GetAttribute(element, "Pass");
+            attribute = this.GetAttribute(element, "Pass");
             int result;
             // Anything that is not a number, such as "Exit", becomes 0xFFFF, meaning no next node.
-            if (!int.TryParse(testAttribute.CreateNavigator().Value, out result))
+            if (!int.TryParse(attribute.CreateNavigator().Value, out result))
             {
                 result = 0xffff;
             }
             this.Pass = result;
-            testAttribute = GetAttribute(element, "Fail");
-            if (!int.TryParse(testAttribute.CreateNavigator().Value, out result))
+            attribute = GetAttribute(element, "Fail");
+            if (!int.TryParse(attribute.CreateNavigator().Value, out result))
             {
                 result = 0xffff;
             }
@@ -181,12 +181,12 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
 
         private System.Xml.XPath.IXPathNavigable GetAttribute(XmlElement element, string attributeName)
         {
-            var testAttribute = element.Attributes[attributeName];
-            if (testAttribute == null)
+            var attribute = element.Attributes[attributeName];
+            if (attribute == null)
             {
                 throw new ArgumentException(string.Format("The supplied element must have a {0} attribute.", attributeName), "element");
             }
-            return (testAttribute);
+            return (attribute);
         }
 
         public XmlElement ToXmlElement(XmlDocument document)
