@@ -387,8 +387,8 @@ namespace Tormera.Devices.DataCollection.ADR.Setup
 			}
 			// Only the bytes up to the highest set flag are written, with the most significant
 			// byte first. With no flags set, nothing is written.
-			var output_data = data.Take(DataLength).Reverse().ToArray();
-			output.Write(output_data, 0, output_data.Length);
+			var outputData = data.Take(DataLength).Reverse().ToArray();
+			output.Write(outputData, 0, outputData.Length);
 			return true;
 		}
 
