@@ -10,13 +10,11 @@ using Tormera.Data.Binary;
 
 namespace Tormera.Devices.DataCollection.ADR.Binned
 {
-    using DataFile = BinnedFileHeader;
-
     /// <summary>
     /// A binned count file: the header followed by intervals, each holding values for all arrays
     /// and studies.
     /// </summary>
-    public class AdrBinnedDataFile : DataFile, IDataFile
+    public class AdrBinnedDataFile : BinnedFileHeader, IDataFile
     {
         #region Backing Fields
 
@@ -217,9 +215,9 @@ namespace Tormera.Devices.DataCollection.ADR.Binned
 
             if (oCompleted)
             {
-                foreach (var Interval in this.Data)
+                foreach (var interval in this.Data)
                 {
-                    oCompleted = Interval.Write(output);
+                    oCompleted = interval.Write(output);
                     if (!oCompleted)
                     {
                         break;
