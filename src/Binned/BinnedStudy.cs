@@ -207,12 +207,12 @@ namespace Tormera.Devices.DataCollection.ADR.Binned
         /// </summary>
         public void AdjustChannelHeadingToMatchUniqueFlows()
         {
-            var flow1Index = HeadingIndexFor(BinnedStudyHeadingType.Channel);
+            var channelHeadingIndex = HeadingIndexFor(BinnedStudyHeadingType.Channel);
 
             // Only work if there's actually a channel index in this study
-            if (flow1Index >= 0)
+            if (channelHeadingIndex >= 0)
             {
-                var flow1 = Headings[flow1Index];
+                var channelHeading = Headings[channelHeadingIndex];
 
                 // Unmapped flows (negative values) are dropped. If none remain, the array is empty
                 // and the next line throws.
@@ -223,9 +223,9 @@ namespace Tormera.Devices.DataCollection.ADR.Binned
                 // need to assign this to our max value
                 spillChannels[spillChannels.Length - 1] = 65534;
 
-                flow1.Limits = spillChannels.ToArray();
+                channelHeading.Limits = spillChannels.ToArray();
 
-                flow1.Maximum = FlowMapping.Where(p => p >= 0).Max()+1;
+                channelHeading.Maximum = FlowMapping.Where(p => p >= 0).Max()+1;
             }
 
 

@@ -52,12 +52,12 @@ namespace Tormera.Devices.DataCollection.ADR.Binned
             for (var x = 0; x < this.Count; x++)
             {
                 var study = this[x];
-                var losercheck = study.Headings.Count(p => headings.Any(h => p.Type == h));
+                var matchCount = study.Headings.Count(p => headings.Any(h => p.Type == h));
 
-                if (losercheck > score)
+                if (matchCount > score)
                 {
                     retval = x;
-                    score = losercheck;
+                    score = matchCount;
                 }
             }
             return retval;

@@ -32,9 +32,9 @@ namespace Tormera.Devices.DataCollection.ADR.Binned
         {
             // The flow map is not length-prefixed, so the study must already hold a FlowMapping of
             // the length that was written. A short read leaves the trailing bytes as zero.
-            var fm = new byte[study.FlowMapping.Length];
-            input.Read(fm, 0, study.FlowMapping.Length);
-            study.FlowMapping = fm.Select(Convert.ToInt32).ToArray();
+            var flowBytes = new byte[study.FlowMapping.Length];
+            input.Read(flowBytes, 0, study.FlowMapping.Length);
+            study.FlowMapping = flowBytes.Select(Convert.ToInt32).ToArray();
             study.Channels = input.ReadByte();
 
             foreach (var heading in study.Headings)
@@ -42,12 +42,12 @@ namespace Tormera.Devices.DataCollection.ADR.Binned
                 heading.Read(input);
             }
 
-            var c = study.HeadingIndexFor(BinnedStudyHeadingType.Channel);
+            var channelHeadingIndex = study.HeadingIndexFor(BinnedStudyHeadingType.Channel);
 
             // The Maximum of the channel heading is not stored with the heading; it is restored
             // from the channel count.
-            if (c >= 0)
-                study.Headings[c].Maximum = study.Channels;
+            if (channelHeadingIndex >= 0)
+                study.Headings[channelHeadingIndex].Maximum = study.Channels;
         }
 
 
