@@ -154,8 +154,7 @@ namespace Tormera.Devices.DataCollection.ADR.Binned
                 // same number.
                 retval.WriteLine(BinnedStudyResources.HeadingN, Headings.IndexOf(heading) + 1);
             }
-            var asString = retval.ToString();
-            return asString;
+            return retval.ToString();
         }
 
         internal int HeadingIndexFor(BinnedStudyHeadingType binnedStudyHeadingType)

@@ -114,9 +114,7 @@ namespace Tormera.Devices.DataCollection.ADR.Binned
 
             // Returns false only when there is one limit per distinct flow and no flow maps more
             // than twice.
-            var retval = !(flowsFoundOnce & flowsFoundTwice);
-
-            return retval;
+            return !(flowsFoundOnce & flowsFoundTwice);
         }
 
         /// <summary>
