@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using Tormera.Data.Binary;
+using Tormera.Devices.DataCollection.ADR.Setup;
 
 namespace Tormera.Devices.DataCollection.ADR.Binned
 {
@@ -79,7 +80,7 @@ namespace Tormera.Devices.DataCollection.ADR.Binned
             {
                 // Only 0 to 8 studies are accepted; any other count throws before the value is
                 // stored.
-                if ((value < 0) || (value > 8))
+                if ((value < 0) || (value > StudyTable.MaximumStudies))
                 {
                     throw new ArgumentOutOfRangeException(nameof(value), new System.Resources.ResourceManager(GetType()).GetString("StudiesOutOfRange", CultureInfo.CurrentUICulture));
                 }
